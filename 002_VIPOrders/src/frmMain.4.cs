@@ -12,8 +12,6 @@ using System.Runtime.CompilerServices;
 using VIPOrders.BAL;
 using System.Resources;
 using System.Globalization;
-using CrystalDecisions.CrystalReports;
-using CrystalDecisions.CrystalReports.Engine;
 
 namespace VIPOrders
 {

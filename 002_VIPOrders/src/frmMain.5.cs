@@ -8,7 +8,6 @@ using System.Globalization;
 using System.Timers;
 
 using VIPOrders.XML;
-using VIPOrders.Globals;
 using VIPOrders.GUI;
 using VIPOrders.BAL;
 using System.Drawing.Printing;

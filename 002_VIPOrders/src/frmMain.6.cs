@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using System.Data.SqlClient;
-using CoolSoft.UI;
 
 namespace VIPOrders
 {

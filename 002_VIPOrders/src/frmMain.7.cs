@@ -5,13 +5,10 @@ using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 using System.Globalization;
-using Dundas.Charting.WinControl;
 
 using System.Xml;
 
-using VIPOrders.Configuration;
 using VIPOrders.Common;
-using VIPOrders.Objects;
 using VIPOrders.GUI;
 
 

@@ -3,16 +3,13 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Configuration;
-using VipOrders.Interface;
 using VIPOrders.Common;
-using VIPOrders.Orders;
 using VIPOrders.GUI;
 using System.Threading;
 using System.Data;
 using System.Net.Configuration;
 using System.Diagnostics;
 using VIPOrders.XML;
-using Erp.CRMCP;
 
 namespace VIPOrders
 {
