@@ -40,7 +40,7 @@ namespace VIPOrders.Common
 		public string LNG_ENGLISH = "EN";
 		public string _VERSION_NUMBER = "1.0";
 		public string _PAGE_CODE = "VIPORDERS";
-		public string _TEMP_FILE = Application.StartupPath + "\\request.xml";
+		public string _TEMP_FILE = Path.Combine(Path.GetTempPath(), "VIPOrders_request.xml");
 
 		#region Settings
 		public string strURLOrder = ConfigurationSettings.AppSettings["OrderURL"];
@@ -92,7 +92,7 @@ namespace VIPOrders.Common
 			{
 				Dictionary<string, string[]> loaded = new Dictionary<string, string[]>();
 				XmlDocument doc = new XmlDocument();
-				doc.Load(Path.Combine(Application.StartupPath, "Languages.xml"));
+				doc.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages.xml"));
 				foreach (XmlElement t in doc.GetElementsByTagName("t"))
 				{
 					loaded[t.GetAttribute("k")] = new string[] { t.GetAttribute("ar"), t.GetAttribute("en") };

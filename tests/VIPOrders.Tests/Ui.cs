@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
+using OrderServer;
+using VIPOrders;
+using VIPOrders.Common;
+using VIPOrders.GUI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace VIPOrders.Tests
+{
+    /// <summary>
+    /// Runs the program's forms against the order server stand-in on a free loopback port, and
+    /// answers the message boxes they open (Mono's message box is a form) with the answer given.
+    /// </summary>
+    public class Ui : IDisposable
+    {
+        static Ui()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "viporders-tests-registry-" + Guid.NewGuid()));
+        }
+
+        public readonly Server Server;
+        public readonly clsConfiguration Config = new clsConfiguration();
+        public readonly List<string> Messages = new List<string>();
+        public DialogResult Answer = DialogResult.OK;
+        readonly Timer timer = new Timer { Interval = 100 };
+
+        public Ui()
+        {
+            Server = new Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.xml"));
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Config.strURLOrder = "http://127.0.0.1:" + port + "/";
+            Server.Start(Config.strURLOrder);
+            timer.Tick += (s, e) => AnswerMessageBoxes();
+            timer.Start();
+        }
+
+        public void Dispose()
+        {
+            timer.Stop();
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Dispose();
+            Server.Stop();
+        }
+
+        void AnswerMessageBoxes()
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (!form.GetType().Name.Contains("MessageBox") || !form.Visible) continue;
+                FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                Messages.Add(text != null ? (string)text.GetValue(form) : form.Text);
+                Button button = Controls(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == Answer) ?? Controls(form).OfType<Button>().First();
+                button.PerformClick();
+            }
+        }
+
+        static IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control child in Controls(c)) yield return child;
+            }
+        }
+
+        /// <summary>Shows the login dialog, types user and password and presses the button (or Enter), as often as given.</summary>
+        public frmLogin Login(string user, string password, int attempts = 1)
+        {
+            frmLogin login = new frmLogin(Config);
+            login.Shown += (s, e) => login.BeginInvoke((MethodInvoker)delegate
+            {
+                for (int i = 0; i < attempts && !login.IsDisposed && login.Visible; i++)
+                {
+                    login.txtUserName.Text = user;
+                    login.txtPassword.Text = password;
+                    if (Config.strChkPsword == "true") login.btnGO.PerformClick();
+                    else login.GetType().GetMethod("txtPassword_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(login, new object[] { login.txtUserName, new KeyEventArgs(Keys.Return) });
+                }
+                if (!login.IsDisposed && login.Visible) login.Close();
+            });
+            login.ShowDialog();
+            return login;
+        }
+
+        /// <summary>Logs in and opens the main window as Program does.</summary>
+        public frmMain Main(string user, string password)
+        {
+            Login(user, password);
+            frmMain main = new frmMain(Config);
+            main.Show();
+            Application.DoEvents();
+            return main;
+        }
+
+        public static T Get<T>(object form, string field)
+        {
+            return (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+    }
+}
