@@ -49,6 +49,9 @@ namespace VIPOrders.Tests
         public void Dispose()
         {
             timer.Stop();
+            // frmMain_Load starts setLanguage on a thread of its own: let it end before the forms go.
+            System.Threading.Thread.Sleep(300);
+            Application.DoEvents();
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Dispose();
             Server.Stop();
         }

@@ -1,0 +1,79 @@
+using System.Net;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using VIPOrders.Common;
+using VIPOrders.GUI;
+using Xunit;
+
+namespace VIPOrders.Tests
+{
+    public class MainWindowTests
+    {
+        [Theory]
+        [InlineData("broker", "broker")]
+        [InlineData("credit", "credit")]
+        [InlineData("monitor", "monitor")]
+        [InlineData("1001", "1111")]
+        public void MainWindow_IsSetUpPerInvestorType(string user, string password)
+        {
+            using (Ui ui = new Ui())
+            {
+                frmMain main = ui.Main(user, password);
+                bool investor = user == "1001";
+                Assert.Equal(!investor, Ui.Get<ComboBox>(main, "cboNinNum").Visible);
+                Assert.Equal(investor, Ui.Get<GroupBox>(main, "grpUserInfo").Visible);
+                Assert.Equal(user == "credit" || user == "monitor", Ui.Get<MenuItem>(main, "menuItem34").Visible);
+                Assert.Equal(user == "monitor", Ui.Get<bool>(main, "MONITOR_USER"));
+                Assert.Equal(investor ? 1 : 2, Ui.Get<TabControl>(main, "tabControl1").TabPages.Count);
+                Assert.Equal(investor, Ui.Get<MenuItem>(main, "menuItem42").Visible);
+            }
+        }
+
+        [Fact]
+        public void InvestorWithoutPassword_ChangesTheInvestorFromTheNumberBox()
+        {
+            using (Ui ui = new Ui())
+            {
+                ui.Config.strChkPsword = "false";
+                frmMain main = ui.Main("1001", "");
+                Assert.True(Ui.Get<Button>(main, "btnChangeUser").Visible);
+                ComboBox nin = Ui.Get<ComboBox>(main, "cboNinNum");
+                nin.DataSource = null;
+                nin.Text = "1002";
+                Ui.Get<Button>(main, "btnChangeUser").PerformClick();
+                Assert.Equal("Sara Ahmed", ui.Config.strLoginNameEng);
+                Assert.Equal("1002", ui.Config.g_loginResponse.Accounts[0]["NIN"]);
+            }
+        }
+
+        [Fact]
+        public void LoginDialog_LanguageTypesRememberedLoginAsAndProxy()
+        {
+            using (Ui ui = new Ui())
+            {
+                Registry.CurrentUser.CreateSubKey("Group\\VIPOrders").SetValue("LoginAs", "2");
+                frmLogin login = new frmLogin(ui.Config);
+                login.Show();
+                ComboBox types = Ui.Get<ComboBox>(login, "cboTypes");
+                Assert.Equal(3, types.Items.Count);
+                Assert.Equal(2, types.SelectedIndex);
+                Assert.Equal(ui.Config.OutLangData("lblLogin2"), login.lblLogin.Text);
+                Ui.Get<ComboBox>(login, "cboLanguages").SelectedIndex = 1;
+                Assert.Equal(2, ui.Config.CurrentLanguage);
+                Assert.Equal("Log in", login.btnGO.Text);
+                Assert.Equal("Broker", types.Items[1]);
+
+                proxyConfiguration proxy = new proxyConfiguration();
+                proxy.Show();
+                proxy.txtAddress.Text = "127.0.0.1";
+                proxy.txtPort.Text = "3128";
+                proxy.btnSave.PerformClick();
+                Assert.Equal(new System.Uri("http://127.0.0.1:3128/"), ((WebProxy)WebRequest.DefaultWebProxy).Address);
+                proxy.txtAddress.Text = "";
+                proxy.btnSave.PerformClick();
+                Assert.Null(WebRequest.DefaultWebProxy);
+            }
+        }
+    }
+}
