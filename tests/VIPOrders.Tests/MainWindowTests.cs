@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
@@ -14,6 +15,7 @@ namespace VIPOrders.Tests
         [InlineData("broker", "broker")]
         [InlineData("credit", "credit")]
         [InlineData("monitor", "monitor")]
+        [InlineData("multi", "multi")]
         [InlineData("1001", "1111")]
         public void MainWindow_IsSetUpPerInvestorType(string user, string password)
         {
@@ -44,6 +46,53 @@ namespace VIPOrders.Tests
                 Ui.Get<Button>(main, "btnChangeUser").PerformClick();
                 Assert.Equal("Sara Ahmed", ui.Config.strLoginNameEng);
                 Assert.Equal("1002", ui.Config.g_loginResponse.Accounts[0]["NIN"]);
+                nin.DataSource = null;
+                nin.Text = "1001";
+                main.GetType().GetMethod("cboNinNum_KeyPressed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { nin, new KeyEventArgs(Keys.Return) });
+                Assert.Equal("Mohammed Ali", ui.Config.strLoginNameEng);
+            }
+        }
+
+        [Fact]
+        public void Exit_AsksFirst_TrayMenuHidesAndShows()
+        {
+            using (Ui ui = new Ui())
+            {
+                frmMain main = ui.Main("broker", "broker");
+                ui.Answer = DialogResult.No;
+                Ui.Get<MenuItem>(main, "menuItem12").PerformClick();
+                Assert.Equal(new[] { ui.Config.OutLangData("MSG10") }, ui.Messages);
+                Assert.True(main.Visible);
+                Ui.Get<MenuItem>(main, "menuItem19").PerformClick();
+                Assert.False(main.Visible);
+                Ui.Get<MenuItem>(main, "menuItem20").PerformClick();
+                Assert.True(main.Visible);
+            }
+        }
+
+        [Fact]
+        public void LogInAgainFromTheMenu_TakesTheNewLogin()
+        {
+            using (Ui ui = new Ui())
+            {
+                frmMain main = ui.Main("broker", "broker");
+                Form login = null;
+                Timer typing = new Timer { Interval = 200 };
+                typing.Tick += (s, e) =>
+                {
+                    login = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is frmLogin && f.Visible);
+                    if (login == null) return;
+                    typing.Stop();
+                    ((frmLogin)login).txtUserName.Text = "multi";
+                    ((frmLogin)login).txtPassword.Text = "multi";
+                    ((frmLogin)login).btnGO.PerformClick();
+                };
+                typing.Start();
+                Ui.Get<MenuItem>(main, "menuItem42").PerformClick();
+                Assert.NotNull(login);
+                Assert.Equal("multi", ui.Config.strLoginID);
+                Assert.Equal("multi_investor", ui.Config.g_loginResponse.Tables["LogResponse"].Rows[0]["InvestorType"]);
+                Assert.True(main.Visible);
             }
         }
 

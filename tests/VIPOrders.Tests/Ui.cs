@@ -63,7 +63,8 @@ namespace VIPOrders.Tests
                 if (!form.GetType().Name.Contains("MessageBox") || !form.Visible) continue;
                 FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 Messages.Add(text != null ? (string)text.GetValue(form) : form.Text);
-                Button button = Controls(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == Answer) ?? Controls(form).OfType<Button>().First();
+                // Mono's message box buttons carry their answer in their text, not in DialogResult.
+                Button button = Controls(form).OfType<Button>().FirstOrDefault(b => b.Text == Answer.ToString()) ?? Controls(form).OfType<Button>().First();
                 button.PerformClick();
             }
         }
