@@ -1019,6 +1019,7 @@ namespace VIPOrders
 			this.cboSymbel.Location = new System.Drawing.Point(150, 40);
 			this.cboSymbel.Size = new System.Drawing.Size(145, 21);
 			this.cboSymbel.Name = "cboSymbel";
+			this.cboSymbel.ValueMember = "CompCode";
 			this.pnlColored.Controls.Add(this.cboSymbel);
 			// lblShare
 			this.lblShare.Location = new System.Drawing.Point(300, 66);
@@ -1030,6 +1031,7 @@ namespace VIPOrders
 			this.cboShare.Location = new System.Drawing.Point(150, 64);
 			this.cboShare.Size = new System.Drawing.Size(145, 21);
 			this.cboShare.Name = "cboShare";
+			this.cboShare.ValueMember = "CompCode";
 			this.pnlColored.Controls.Add(this.cboShare);
 			// lblSharesAmount
 			this.lblSharesAmount.Location = new System.Drawing.Point(300, 90);

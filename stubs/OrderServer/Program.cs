@@ -104,6 +104,7 @@ namespace OrderServer
 			{
 				case "100": return Login(request, XElement.Parse(message.Value).Element("Login"), true);
 				case "101": return Login(request, XElement.Parse(message.Value).Element("LoginNoPass"), false);
+				case "102": return Parameters(Field("SearchWay"), Field("ByParam"), Field("ByRangeFrom"), Field("ByRangeTo"));
 				case "200": return Companies();
 				case "201": return Details(Field("CompCode"));
 				case "202": return Depth(Field("CompCode"));
@@ -137,6 +138,22 @@ namespace OrderServer
 				user.Attribute("name") == null ? null : new XElement("AgentInfo", new XElement("Name", (string)user.Attribute("name"))));
 			// The client drops the first character after <Message>, hence the line break.
 			return "<Response><ResCode>0</ResCode><ResDesc>OK</ResDesc><Message>\n" + payload.ToString(SaveOptions.DisableFormatting) + "</Message></Response>";
+		}
+
+		/// <summary>The parameters: all (ALL), one code (CODE) or the codes from..to (RANGE).</summary>
+		string Parameters(string way, string code, string from, string to)
+		{
+			var list = seed.Elements("param").Where(p => way == "CODE" ? (string)p.Attribute("code") == code
+				: way == "RANGE" ? string.CompareOrdinal((string)p.Attribute("code"), from) >= 0 && string.CompareOrdinal((string)p.Attribute("code"), to) <= 0 : true);
+			return Result("0", "", list.Select(p => new XElement("Param", new XElement("ParamCode", (string)p.Attribute("code")),
+				new XElement("ParamDescArb", (string)p.Attribute("ar")), new XElement("ParamDescEng", (string)p.Attribute("en")),
+				new XElement("ParamValueFrom", (string)p.Attribute("from")), new XElement("ParamValueTo", (string)p.Attribute("to")))));
+		}
+
+		/// <summary>Sets a system parameter's value (what the broker's back office does).</summary>
+		public void SetParameter(string code, string value)
+		{
+			lock (this) seed.Elements("param").First(p => (string)p.Attribute("code") == code).SetAttributeValue("from", value);
 		}
 
 		IEnumerable<XElement> Customers(XElement user)

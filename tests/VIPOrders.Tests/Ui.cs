@@ -32,9 +32,12 @@ namespace VIPOrders.Tests
         public readonly List<string> Messages = new List<string>();
         public DialogResult Answer = DialogResult.OK;
         readonly Timer timer = new Timer { Interval = 100 };
+        // The Arabic menu sets the thread's culture; the next test starts with the one it had.
+        readonly System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
 
         public Ui()
         {
+            DeleteFavourites();
             Server = new Server(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.xml"));
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -54,12 +57,40 @@ namespace VIPOrders.Tests
             Application.DoEvents();
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Dispose();
             Server.Stop();
+            DeleteFavourites();
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+
+        /// <summary>The watch lists that refreshFavourites saves beside the program.</summary>
+        static void DeleteFavourites()
+        {
+            foreach (string file in Directory.GetFiles(Application.StartupPath, "*_favourites.txt")) File.Delete(file);
+        }
+
+        readonly List<Func<Form, bool>> dialogs = new List<Func<Form, bool>>();
+
+        /// <summary>When a form of type T shows, action reads or drives it; the form is then closed.</summary>
+        public void OnDialog<T>(Action<T> action) where T : Form
+        {
+            dialogs.Add(form =>
+            {
+                if (!(form is T)) return false;
+                action((T)form);
+                if (!form.IsDisposed) form.Close();
+                return true;
+            });
         }
 
         void AnswerMessageBoxes()
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
+                Func<Form, bool> dialog = form.Visible ? dialogs.FirstOrDefault(d => d(form)) : null;
+                if (dialog != null)
+                {
+                    dialogs.Remove(dialog);
+                    continue;
+                }
                 if (!form.GetType().Name.Contains("MessageBox") || !form.Visible) continue;
                 FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 Messages.Add(text != null ? (string)text.GetValue(form) : form.Text);
@@ -110,6 +141,22 @@ namespace VIPOrders.Tests
         public static T Get<T>(object form, string field)
         {
             return (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        /// <summary>Runs a handler or method of the form that no control of the test reaches (timers, keys).</summary>
+        public static object Call(object form, string method, params object[] args)
+        {
+            return form.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+        }
+
+        /// <summary>Lets the threads the form starts (setLanguage, price calculation) end and their work show.</summary>
+        public static void Settle()
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                Application.DoEvents();
+            }
         }
     }
 }
