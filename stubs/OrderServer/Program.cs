@@ -34,6 +34,7 @@ namespace OrderServer
 		readonly Dictionary<string, XElement> users, customers, shares;
 		readonly Dictionary<string, XElement> sessions = new Dictionary<string, XElement>();
 		public readonly List<Order> Orders = new List<Order>();
+		public readonly List<Trade> Trades = new List<Trade>();
 		public string MarketState;
 		HttpListener listener;
 
@@ -52,6 +53,12 @@ namespace OrderServer
 			listener.Prefixes.Add(prefix);
 			listener.Start();
 			new Thread(Serve) { IsBackground = true }.Start();
+		}
+
+		/// <summary>Forgets every session, as a restarted server does.</summary>
+		public void ForgetSessions()
+		{
+			lock (this) sessions.Clear();
 		}
 
 		public void Stop()
@@ -112,6 +119,10 @@ namespace OrderServer
 				case "300": return Result("0", "", new XElement("Balance", N(Available(customers[Field("NIN")]))));
 				case "301": return Funding(customers[Field("NIN")], Field("CreditCompanyCode"));
 				case "302": return Result("0", "", new XElement("PortfolioValue", N(PortfolioValue(customers[Field("NIN")]))));
+				case "400": return NewOrder(user, message.Elements().First());
+				case "401": return Amend(message.Elements().First());
+				case "402": return Cancel(message.Descendants("SL_NO").Select(e => long.Parse(e.Value)).ToList(), Field("Lang"));
+				case "405": return History(long.Parse(Field("SL_NO")), Field("Lang"));
 				case "403":
 				case "404": return OrderList(srv == "403" ? Field("NIN") : null, user, Field("Kind"), Field("DateFrom"), Field("Lang"));
 			}
@@ -249,6 +260,144 @@ namespace OrderServer
 				company == "" ? null : new XElement("ShareAvCredit", N(credit - debt)), company == "" ? null : new XElement("CompanyCode", company));
 		}
 
+		static string Say(XElement request, string arabic, string english)
+		{
+			XElement lang = request.Element("Lang");
+			return lang != null && lang.Value == "EN" ? english : arabic;
+		}
+
+		decimal Rate() { return decimal.Parse((string)seed.Elements("param").First(p => (string)p.Attribute("code") == "COMMISSION").Attribute("from"), Inv); }
+
+		/// <summary>The value of a quantity at a price: bonds are priced per 100 of face value.</summary>
+		decimal Value(XElement share, decimal price, decimal shares)
+		{
+			return share.Attribute("face") == null ? price * shares : price * shares * D(share, "face") / 100;
+		}
+
+		/// <summary>The commission: the share's own rate for bonds, else the system rate with at least 30.</summary>
+		public decimal Commission(XElement share, decimal value)
+		{
+			return share.Attribute("commission") != null ? value * D(share, "commission") : Math.Max(30, Math.Round(value * Rate(), 2));
+		}
+
+		XElement Holding(XElement customer, string code)
+		{
+			XElement h = customer.Elements("holding").FirstOrDefault(e => (string)e.Attribute("code") == code);
+			if (h == null) customer.Add(h = new XElement("holding", new XAttribute("code", code), new XAttribute("quantity", "0"), new XAttribute("cost", "0")));
+			return h;
+		}
+
+		/// <summary>Reads the order fields of a new or amended order and checks them against the customer's cash and holdings.</summary>
+		string Apply(XElement request, Order o, decimal quantity)
+		{
+			XElement share = shares[o.Code], customer = customers[o.Nin];
+			o.FixType = request.Element("PriceType").Value;
+			o.Price = o.FixType == "1" ? 0 : decimal.Parse(request.Element("Price").Value, Inv);
+			o.StopPrice = decimal.Parse(request.Element("TriggerPrice").Value, Inv);
+			o.Disclosed = decimal.Parse(request.Element("DisclosedVolume").Value, Inv);
+			o.Validity = request.Element("Validity").Value;
+			o.Expiry = DateTime.ParseExact(request.Element("ExpirationDate").Value, "dd-MM-yyyy", Inv);
+			decimal open = quantity - o.Executed;
+			if (o.Buy)
+			{
+				decimal price = o.FixType == "1" ? D(share, "ask") : o.Price;
+				decimal held = Value(share, price, open) + Commission(share, Value(share, price, open));
+				decimal credit = (string)customer.Attribute("fund") == "Y" ? D(customer, "credit") - D(customer, "debt") : 0;
+				if (held > Available(customer) + o.Held + credit) return Say(request, "الرصيد غير كاف", "The balance is not enough");
+				o.Held = held;
+			}
+			else
+			{
+				decimal selling = Orders.Where(x => x != o && x.Nin == o.Nin && x.Code == o.Code && !x.Buy && x.Open).Sum(x => x.Remaining);
+				if (open + selling > D(Holding(customer, o.Code), "quantity")) return Say(request, "الكمية أكبر من الأسهم المملوكة", "More shares than the customer holds");
+			}
+			o.Shares = quantity;
+			return null;
+		}
+
+		/// <summary>Fills an open order at once when it is a market order or its limit reaches the other side of the quote.</summary>
+		void Match(Order o)
+		{
+			XElement share = shares[o.Code], customer = customers[o.Nin];
+			decimal quote = D(share, o.Buy ? "ask" : "bid");
+			bool fills = o.FixType == "1" || (o.FixType == "2" && (o.Buy ? o.Price >= quote : o.Price <= quote));
+			if (!fills || !o.Open) return;
+			decimal quantity = o.Remaining, value = Value(share, quote, quantity), commission = Commission(share, value);
+			XElement h = Holding(customer, o.Code);
+			decimal held = D(h, "quantity");
+			if (o.Buy)
+			{
+				h.SetAttributeValue("cost", N((D(h, "cost") * held + value) / (held + quantity)));
+				h.SetAttributeValue("quantity", N(held + quantity));
+				customer.SetAttributeValue("cash", N(D(customer, "cash") - value - commission));
+			}
+			else
+			{
+				h.SetAttributeValue("quantity", N(held - quantity));
+				customer.SetAttributeValue("cash", N(D(customer, "cash") + value - commission));
+			}
+			o.AvgPrice = o.Executed == 0 ? quote : (o.AvgPrice * o.Executed + quote * quantity) / (o.Executed + quantity);
+			o.Executed += quantity;
+			o.Status = "COMP";
+			o.Held = 0;
+			o.Steps.Add(new Step("EXE", quantity, quote));
+			Trades.Add(new Trade { SlNo = o.SlNo, Nin = o.Nin, Code = o.Code, Buy = o.Buy, Shares = quantity, Price = quote, Value = value, Commission = commission });
+		}
+
+		string NewOrder(XElement user, XElement request)
+		{
+			string nin = request.Element("NIN").Value, code = request.Element("CompCode").Value;
+			if (!Customers(user).Any(c => (string)c.Attribute("nin") == nin)) return Result("11", Say(request, "العميل غير مسموح", "Not one of the login's customers"));
+			if (!shares.ContainsKey(code)) return Result("12", Say(request, "السهم غير معروف", "Unknown share"));
+			Order o = new Order { SlNo = Orders.Count + 1, Nin = nin, Code = code, Buy = request.Element("Side").Value == "BUY" };
+			string refused = Apply(request, o, decimal.Parse(request.Element("Shares").Value, Inv));
+			if (refused != null) return Result("13", refused);
+			o.Steps.Add(new Step("NEW", o.Shares, o.Price));
+			Orders.Add(o);
+			Match(o);
+			return Result("0", "OK", new XElement("SL_NO", o.SlNo));
+		}
+
+		string Amend(XElement request)
+		{
+			Order o = Orders.FirstOrDefault(x => x.SlNo == long.Parse(request.Element("SL_NO").Value));
+			if (o == null || !o.Open) return Result("14", Say(request, "لا يمكن تعديل هذا الأمر", "This order can't be amended"));
+			Order before = (Order)o.MemberwiseCopy();
+			string refused = Apply(request, o, decimal.Parse(request.Element("Shares").Value, Inv));
+			if (refused != null)
+			{
+				o.Restore(before);
+				return Result("13", refused);
+			}
+			o.Steps.Add(new Step("UPD", o.Shares, o.Price));
+			Match(o);
+			return Result("0", "OK");
+		}
+
+		string Cancel(List<long> slNos, string lang)
+		{
+			bool english = lang == "EN";
+			foreach (long slNo in slNos)
+			{
+				Order o = Orders.FirstOrDefault(x => x.SlNo == slNo);
+				if (o == null || !o.Open) return Result("15", english ? "Order " + slNo + " can't be cancelled" : "لا يمكن إلغاء الأمر " + slNo);
+			}
+			foreach (Order o in Orders.Where(x => slNos.Contains(x.SlNo)))
+			{
+				o.Status = "CAN";
+				o.Held = 0;
+				o.Steps.Add(new Step("CAN", o.Shares - o.Executed, o.Price));
+			}
+			return Result("0", "OK");
+		}
+
+		string History(long slNo, string lang)
+		{
+			Order o = Orders.First(x => x.SlNo == slNo);
+			return new XElement("XMLOrderStatus", o.Steps.Select(s => new XElement("History", new XElement("Time", s.Time.ToString("HH:mm:ss", Inv)),
+				new XElement("Event", s.Describe(lang == "EN")), new XElement("Shares", s.Shares.ToString("0", Inv)), new XElement("Price", N(s.Price))))).ToString();
+		}
+
 		/// <summary>The orders of nin (or of the user's customers): the open ones, or those of a date.</summary>
 		string OrderList(string nin, XElement user, string kind, string date, string lang)
 		{
@@ -258,9 +407,38 @@ namespace OrderServer
 		}
 	}
 
+	/// <summary>An executed trade.</summary>
+	public class Trade
+	{
+		public long SlNo;
+		public string Nin, Code;
+		public bool Buy;
+		public decimal Shares, Price, Value, Commission;
+		public DateTime Time = DateTime.Now;
+	}
+
+	/// <summary>A step of an order's history: entered (NEW), amended (UPD), executed (EXE), cancelled (CAN).</summary>
+	public class Step
+	{
+		public string Event;
+		public decimal Shares, Price;
+		public DateTime Time = DateTime.Now;
+		public Step(string e, decimal shares, decimal price) { Event = e; Shares = shares; Price = price; }
+
+		public string Describe(bool english)
+		{
+			int i = Array.IndexOf(new[] { "NEW", "UPD", "EXE", "CAN" }, Event);
+			return english ? new[] { "Entered", "Amended", "Executed", "Cancelled" }[i] : new[] { "إدخال", "تعديل", "تنفيذ", "إلغاء" }[i];
+		}
+	}
+
 	/// <summary>An order the server holds.</summary>
 	public class Order
 	{
+		public readonly List<Step> Steps = new List<Step>();
+		public Order MemberwiseCopy() { return (Order)MemberwiseClone(); }
+		public void Restore(Order o) { FixType = o.FixType; Price = o.Price; StopPrice = o.StopPrice; Disclosed = o.Disclosed; Validity = o.Validity; Expiry = o.Expiry; Shares = o.Shares; Held = o.Held; }
+
 		public long SlNo;
 		public string Nin, Code, Validity = "0", FixType = "2", Status = "OPEN";
 		public bool Buy;

@@ -67,28 +67,30 @@ namespace VIPOrders.Tests
             foreach (string file in Directory.GetFiles(Application.StartupPath, "*_favourites.txt")) File.Delete(file);
         }
 
-        readonly List<Func<Form, bool>> dialogs = new List<Func<Form, bool>>();
+        readonly List<KeyValuePair<Type, Action<Form>>> dialogs = new List<KeyValuePair<Type, Action<Form>>>();
 
         /// <summary>When a form of type T shows, action reads or drives it; the form is then closed.</summary>
         public void OnDialog<T>(Action<T> action) where T : Form
         {
-            dialogs.Add(form =>
-            {
-                if (!(form is T)) return false;
-                action((T)form);
-                if (!form.IsDisposed) form.Close();
-                return true;
-            });
+            dialogs.Add(new KeyValuePair<Type, Action<Form>>(typeof(T), form => action((T)form)));
         }
 
         void AnswerMessageBoxes()
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
-                Func<Form, bool> dialog = form.Visible ? dialogs.FirstOrDefault(d => d(form)) : null;
-                if (dialog != null)
+                int dialog = form.Visible ? dialogs.FindIndex(d => d.Key.IsInstanceOfType(form)) : -1;
+                if (dialog >= 0)
                 {
-                    dialogs.Remove(dialog);
+                    // Run from the message queue, not from this tick: the action may open a dialog
+                    // of its own, which this timer answers only once its tick has returned.
+                    Action<Form> action = dialogs[dialog].Value;
+                    dialogs.RemoveAt(dialog);
+                    form.BeginInvoke((MethodInvoker)delegate
+                    {
+                        action(form);
+                        if (!form.IsDisposed && form.Visible) form.Close();
+                    });
                     continue;
                 }
                 if (!form.GetType().Name.Contains("MessageBox") || !form.Visible) continue;

@@ -31,6 +31,7 @@ namespace VIPOrders.Common
 		public string MSG_CANCEL_ORDER = "402";
 		public string MSG_GET_ORDERS = "403";
 		public string MSG_GET_ORDERS_BY_USER = "404";
+		public string MSG_GET_ORDER_STATUS = "405";
 		// Kinds of order query sent with MSG_GET_ORDERS and MSG_GET_ORDERS_BY_USER.
 		public string MSG_GET_DAY_TOM_ORDERS = "ACTIVE";
 		public string MSG_BY_DATE = "DATE";
