@@ -673,7 +673,11 @@ namespace VIPOrders
                     // then the client view is reloaded. In the multi-client case, a results dialog
                     // is shown first.
                     funGetBalance();
+                    // funNewOrder clears the selection of several clients, which the branch below reads.
+                    string selectedNins = config.strXMLSelectedNin, selectedNames = config.strXMLSelectedName;
                     funNewOrder();
+                    config.strXMLSelectedNin = selectedNins;
+                    config.strXMLSelectedName = selectedNames;
                     if (config.strXMLSelectedNin == "")
                     {
                         funSearchClient();

@@ -104,7 +104,7 @@ namespace OrderServer
 			string srv = request.Descendants("Srv").First().Value;
 			XElement sessionId = request.Descendants("SessionID").FirstOrDefault();
 			XElement user = null;
-			if (sessionId != null && !sessions.TryGetValue(sessionId.Value, out user)) return "-1";
+			if (sessionId != null && sessionId.Value != "" && !sessions.TryGetValue(sessionId.Value, out user)) return "-1";
 			XElement message = request.Descendants("Message").First();
 			string Field(string name) { XElement e = message.Descendants(name).FirstOrDefault(); return e == null ? "" : e.Value; }
 			switch (srv)
@@ -123,6 +123,9 @@ namespace OrderServer
 				case "401": return Amend(message.Elements().First());
 				case "402": return Cancel(message.Descendants("SL_NO").Select(e => long.Parse(e.Value)).ToList(), Field("Lang"));
 				case "405": return History(long.Parse(Field("SL_NO")), Field("Lang"));
+				case "500": return CheckCustomer(Field("NIN"), Field("Password"), message.Elements().First());
+				case "501": return Follow(user, Field("NIN"), Field("Mode"));
+				case "502": return CustomerDetails(customers[Field("NIN")]);
 				case "403":
 				case "404": return OrderList(srv == "403" ? Field("NIN") : null, user, Field("Kind"), Field("DateFrom"), Field("Lang"));
 			}
@@ -396,6 +399,41 @@ namespace OrderServer
 			Order o = Orders.First(x => x.SlNo == slNo);
 			return new XElement("XMLOrderStatus", o.Steps.Select(s => new XElement("History", new XElement("Time", s.Time.ToString("HH:mm:ss", Inv)),
 				new XElement("Event", s.Describe(lang == "EN")), new XElement("Shares", s.Shares.ToString("0", Inv)), new XElement("Price", N(s.Price))))).ToString();
+		}
+
+		/// <summary>The password of a customer: that of its own login, else the one it was given.</summary>
+		string Password(string nin)
+		{
+			XElement user;
+			return users.TryGetValue(nin, out user) ? (string)user.Attribute("password") : (string)customers[nin].Attribute("password");
+		}
+
+		string CheckCustomer(string nin, string password, XElement request)
+		{
+			if (!customers.ContainsKey(nin)) return Result("2", Say(request, "العميل غير معروف", "Unknown customer"));
+			if (password != Password(nin)) return Result("4", Say(request, "رمز المرور غير صحيح", "Wrong password"));
+			return Result("0", "OK");
+		}
+
+		/// <summary>UPDATE: the login follows the customer. REGISTER (no login): the customer gets an investor login of its own.</summary>
+		string Follow(XElement user, string nin, string mode)
+		{
+			if (mode == "UPDATE")
+			{
+				if (!Customers(user).Any(c => (string)c.Attribute("nin") == nin))
+					user.SetAttributeValue("customers", (string)user.Attribute("customers") + " " + nin);
+				return Result("0", "Followed");
+			}
+			if (users.ContainsKey(nin)) return Result("16", "Already registered");
+			users[nin] = new XElement("user", new XAttribute("id", nin), new XAttribute("password", Password(nin)), new XAttribute("type", "investor"), new XAttribute("customers", nin));
+			return Result("0", "Registered");
+		}
+
+		string CustomerDetails(XElement c)
+		{
+			return Result("0", "", new XElement("NIN", (string)c.Attribute("nin")), new XElement("Name", (string)c.Attribute("name")),
+				new XElement("Name_Eng", (string)c.Attribute("nameEng")), new XElement("Mobile", (string)c.Attribute("mobile")),
+				new XElement("Cash", (string)c.Attribute("cash")), new XElement("Fund", (string)c.Attribute("fund") ?? "N"));
 		}
 
 		/// <summary>The orders of nin (or of the user's customers): the open ones, or those of a date.</summary>

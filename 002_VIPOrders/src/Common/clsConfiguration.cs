@@ -32,6 +32,9 @@ namespace VIPOrders.Common
 		public string MSG_GET_ORDERS = "403";
 		public string MSG_GET_ORDERS_BY_USER = "404";
 		public string MSG_GET_ORDER_STATUS = "405";
+		public string MSG_CHECK_CUSTOMER = "500";
+		public string MSG_FOLLOW_CUSTOMER = "501";
+		public string MSG_CUSTOMER_DETAILS = "502";
 		// Kinds of order query sent with MSG_GET_ORDERS and MSG_GET_ORDERS_BY_USER.
 		public string MSG_GET_DAY_TOM_ORDERS = "ACTIVE";
 		public string MSG_BY_DATE = "DATE";
