@@ -126,6 +126,12 @@ namespace OrderServer
 				case "500": return CheckCustomer(Field("NIN"), Field("Password"), message.Elements().First());
 				case "501": return Follow(user, Field("NIN"), Field("Mode"));
 				case "502": return CustomerDetails(customers[Field("NIN")]);
+				case "600": return TradeList(user, Field("NIN"), Field("Date"), Field("CompCode"), Field("Lang") == "EN");
+				case "601": return Statement(customers[Field("NIN")], Field("From"), Field("To"), Field("Lang") == "EN");
+				case "602": return Operational(user, Field("From"), Field("To"), Field("Lang") == "EN");
+				case "603": return BalanceDetails(customers[Field("NIN")]);
+				case "604": return Portfolio(user, Field("NIN"), Field("Lang") == "EN");
+				case "605": return ChangePassword(user, Field("Old"), Field("New"), message.Elements().First());
 				case "403":
 				case "404": return OrderList(srv == "403" ? Field("NIN") : null, user, Field("Kind"), Field("DateFrom"), Field("Lang"));
 			}
@@ -434,6 +440,83 @@ namespace OrderServer
 			return Result("0", "", new XElement("NIN", (string)c.Attribute("nin")), new XElement("Name", (string)c.Attribute("name")),
 				new XElement("Name_Eng", (string)c.Attribute("nameEng")), new XElement("Mobile", (string)c.Attribute("mobile")),
 				new XElement("Cash", (string)c.Attribute("cash")), new XElement("Fund", (string)c.Attribute("fund") ?? "N"));
+		}
+
+		IEnumerable<string> Nins(XElement user, string nin)
+		{
+			return nin != "" ? new[] { nin } : Customers(user).Select(c => (string)c.Attribute("nin"));
+		}
+
+		static bool Between(DateTime time, string from, string to)
+		{
+			string day = time.ToString("yyyy-MM-dd", Inv);
+			return string.CompareOrdinal(day, from) >= 0 && string.CompareOrdinal(day, to) <= 0;
+		}
+
+		XElement TradeXml(Trade t, bool english)
+		{
+			XElement customer = customers[t.Nin], share = shares[t.Code];
+			return new XElement("Trade", new XElement("SL_NO", t.SlNo), new XElement("NIN", t.Nin), new XElement("Name", (string)customer.Attribute(english ? "nameEng" : "name")),
+				new XElement("Symbol", english ? t.Code : (string)share.Attribute("arb")), new XElement("Side", english ? (t.Buy ? "BUY" : "SELL") : (t.Buy ? "شراء" : "بيع")),
+				new XElement("Shares", t.Shares.ToString("0", Inv)), new XElement("Price", N(t.Price)), new XElement("Value", N(t.Value)), new XElement("Commission", N(t.Commission)),
+				new XElement("Net", N(t.Buy ? t.Value + t.Commission : t.Value - t.Commission)), new XElement("Date", t.Time.ToString("dd/MM/yyyy", Inv)),
+				new XElement("Time", t.Time.ToString("HH:mm:ss", Inv)));
+		}
+
+		/// <summary>The trades of a day of nin (or of the user's customers), in one share or all.</summary>
+		string TradeList(XElement user, string nin, string date, string code, bool english)
+		{
+			var nins = Nins(user, nin).ToList();
+			return Result("0", "", Trades.Where(t => nins.Contains(t.Nin) && Between(t.Time, date, date) && (code == "" || t.Code == code)).Select(t => TradeXml(t, english)));
+		}
+
+		/// <summary>The cash movements (trades) between two dates, after the opening balance at the first date.</summary>
+		string Statement(XElement customer, string from, string to, bool english)
+		{
+			string nin = (string)customer.Attribute("nin");
+			Func<Trade, decimal> net = t => t.Buy ? -(t.Value + t.Commission) : t.Value - t.Commission;
+			decimal opening = D(customer, "cash") - Trades.Where(t => t.Nin == nin && string.CompareOrdinal(t.Time.ToString("yyyy-MM-dd", Inv), from) >= 0).Sum(net);
+			return Result("0", "", new XElement("Opening", N(opening)), Trades.Where(t => t.Nin == nin && Between(t.Time, from, to)).Select(t => new XElement("Movement",
+				new XElement("Date", t.Time.ToString("dd/MM/yyyy", Inv)),
+				new XElement("Description", (english ? (t.Buy ? "Bought " : "Sold ") : (t.Buy ? "شراء " : "بيع ")) + t.Shares.ToString("0", Inv) + " " + t.Code + " @ " + N(t.Price)),
+				new XElement("Debit", N(net(t) < 0 ? -net(t) : 0)), new XElement("Credit", N(net(t) > 0 ? net(t) : 0)))));
+		}
+
+		/// <summary>The buys of the user's fund customers between two dates, with the part of each that credit paid for.</summary>
+		string Operational(XElement user, string from, string to, bool english)
+		{
+			var fund = Customers(user).Where(c => (string)c.Attribute("fund") == "Y").Select(c => (string)c.Attribute("nin")).ToList();
+			return Result("0", "", Trades.Where(t => fund.Contains(t.Nin) && Between(t.Time, from, to)).Select(t =>
+			{
+				XElement row = TradeXml(t, english);
+				row.Add(new XElement("Funded", N(t.Buy ? Math.Max(0, -D(customers[t.Nin], "cash")) : 0)));
+				return row;
+			}));
+		}
+
+		string BalanceDetails(XElement c)
+		{
+			decimal held = Orders.Where(o => o.Nin == (string)c.Attribute("nin") && o.Buy && o.Open).Sum(o => o.Held);
+			return Result("0", "", new XElement("Details", new XElement("Cash", N(D(c, "cash"))), new XElement("Held", N(held)), new XElement("Available", N(Available(c))),
+				new XElement("Uncollected", "0"), new XElement("PortfolioValue", N(PortfolioValue(c)))));
+		}
+
+		string Portfolio(XElement user, string nin, bool english)
+		{
+			return Result("0", "", Nins(user, nin).SelectMany(n => customers[n].Elements("holding").Where(h => D(h, "quantity") > 0).Select(h =>
+			{
+				XElement share = shares[(string)h.Attribute("code")];
+				return new XElement("Holding", new XElement("NIN", n), new XElement("Symbol", english ? (string)h.Attribute("code") : (string)share.Attribute("arb")),
+					new XElement("Quantity", (string)h.Attribute("quantity")), new XElement("AvgCost", (string)h.Attribute("cost")), new XElement("LastPrice", (string)share.Attribute("last")),
+					new XElement("MarketValue", N(D(h, "quantity") * D(share, "last"))));
+			})));
+		}
+
+		string ChangePassword(XElement user, string old, string password, XElement request)
+		{
+			if (old != (string)user.Attribute("password")) return Result("4", Say(request, "رمز المرور غير صحيح", "Wrong password"));
+			user.SetAttributeValue("password", password);
+			return Result("0", Say(request, "تم تغيير رمز المرور", "The password was changed"));
 		}
 
 		/// <summary>The orders of nin (or of the user's customers): the open ones, or those of a date.</summary>

@@ -35,6 +35,12 @@ namespace VIPOrders.Common
 		public string MSG_CHECK_CUSTOMER = "500";
 		public string MSG_FOLLOW_CUSTOMER = "501";
 		public string MSG_CUSTOMER_DETAILS = "502";
+		public string MSG_TRADES = "600";
+		public string MSG_STATEMENT = "601";
+		public string MSG_OPERATIONAL_STATEMENT = "602";
+		public string MSG_BALANCE_DETAILS = "603";
+		public string MSG_PORTFOLIO = "604";
+		public string MSG_CHANGE_PASSWORD = "605";
 		// Kinds of order query sent with MSG_GET_ORDERS and MSG_GET_ORDERS_BY_USER.
 		public string MSG_GET_DAY_TOM_ORDERS = "ACTIVE";
 		public string MSG_BY_DATE = "DATE";

@@ -1,15 +1,28 @@
 using System;
+using System.Data;
+using System.Globalization;
 using System.Windows.Forms;
+using System.Xml;
+using VIPOrders.BAL;
 using VIPOrders.Common;
 using VIPOrders.XML;
 
 namespace VIPOrders.GUI
 {
-	/// <summary>The form that the customer's balance in detail.</summary>
-	public class frmCustomerBalanceDetails : Form
+	/// <summary>The customer's balance in detail: cash, held for open buy orders, available, uncollected, portfolio value.</summary>
+	public class frmCustomerBalanceDetails : frmReport
 	{
-		public frmCustomerBalanceDetails(clsConfiguration config, string loginDate, string nin)
+		private string nin;
+
+		public frmCustomerBalanceDetails(clsConfiguration config, string loginDate, string nin) : base(config, loginDate, "menuItem29")
 		{
+			this.nin = nin;
+		}
+
+		protected override void Report()
+		{
+			Show(Ask(config.MSG_BALANCE_DETAILS, "<BRequest><NIN>" + nin + "</NIN></BRequest>"), "Details", new string[] { "Cash", "Held", "Available", "Uncollected", "PortfolioValue" },
+				new string[] { "lblBalance", "RptHeld", "RptAvailable", "RptUncollected", "lblMarketValue" });
 		}
 	}
 }

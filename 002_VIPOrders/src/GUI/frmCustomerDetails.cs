@@ -1,15 +1,28 @@
 using System;
+using System.Data;
+using System.Globalization;
 using System.Windows.Forms;
+using System.Xml;
+using VIPOrders.BAL;
 using VIPOrders.Common;
 using VIPOrders.XML;
 
 namespace VIPOrders.GUI
 {
-	/// <summary>The form that the customer's details.</summary>
-	public class frmCustomerDetails : Form
+	/// <summary>The customer's details: number, names, mobile, funding.</summary>
+	public class frmCustomerDetails : frmReport
 	{
-		public frmCustomerDetails(clsConfiguration config, string nin)
+		private string nin;
+
+		public frmCustomerDetails(clsConfiguration config, string nin) : base(config, "", "CustomerDetails")
 		{
+			this.nin = nin;
+		}
+
+		protected override void Report()
+		{
+			Show(Ask(config.MSG_CUSTOMER_DETAILS, "<DRequest><NIN>" + nin + "</NIN></DRequest>"), "Response", new string[] { "NIN", "Name", "Name_Eng", "Mobile", "Fund" },
+				new string[] { "columnHeader35", "columnHeader36", "columnHeader36", "lblPhone", "FundInfo_LinkTitle" });
 		}
 	}
 }

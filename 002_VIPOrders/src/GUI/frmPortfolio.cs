@@ -1,15 +1,33 @@
 using System;
+using System.Data;
+using System.Globalization;
 using System.Windows.Forms;
+using System.Xml;
+using VIPOrders.BAL;
 using VIPOrders.Common;
 using VIPOrders.XML;
 
 namespace VIPOrders.GUI
 {
-	/// <summary>The form that the holdings of a customer or of all the login's customers.</summary>
-	public class frmPortfolio : Form
+	/// <summary>The holdings with quantity, average cost, last price and market value, and their total: "NotMulty" of the given customer, "Multy" of all the login's customers.</summary>
+	public class frmPortfolio : frmReport
 	{
-		public frmPortfolio(clsConfiguration config, string mode, string nin, string name, string loginDate, string marketStatus, string balance)
+		private string nin;
+
+		public frmPortfolio(clsConfiguration config, string mode, string nin, string name, string loginDate, string marketStatus, string balance) : base(config, loginDate, "lnkPortfolio")
 		{
+			this.nin = mode == "Multy" ? "" : nin;
+			Text += " " + name + " - " + marketStatus + " - " + config.OutLangData("lblBalance") + ": " + balance;
+		}
+
+		protected override void Report()
+		{
+			XmlDocument reply = Ask(config.MSG_PORTFOLIO, "<PRequest><NIN>" + nin + "</NIN>" + Lang + "</PRequest>");
+			Show(reply, "Holding", new string[] { "NIN", "Symbol", "Quantity", "AvgCost", "LastPrice", "MarketValue" },
+				new string[] { "columnHeader35", "columnHeader8", "columnHeader7", "RptAvgCost", "columnHeader39", "lblMarketValue" });
+			decimal total = 0;
+			foreach (ListViewItem item in lstReport.Items) total += decimal.Parse(item.SubItems[5].Text, CultureInfo.InvariantCulture);
+			lstReport.Items.Add(new ListViewItem(new string[] { config.OutLangData("Total"), "", "", "", "", total.ToString(CultureInfo.InvariantCulture) }));
 		}
 	}
 }
