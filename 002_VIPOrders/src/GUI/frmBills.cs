@@ -18,7 +18,7 @@ namespace VIPOrders.GUI
 
 		protected override void Report()
 		{
-			Show(Ask(config.MSG_TRADES, "<TRequest><NIN>" + config.strCurrentNIN + "</NIN><Date>" + DateTime.Now.ToString("yyyy-MM-dd") + "</Date><CompCode></CompCode>" + Lang + "</TRequest>"),
+			ShowRows(Ask(config.MSG_TRADES, "<TRequest><NIN>" + config.strCurrentNIN + "</NIN><Date>" + DateTime.Now.ToString("yyyy-MM-dd") + "</Date><CompCode></CompCode>" + Lang + "</TRequest>"),
 				"Trade", new string[] { "SL_NO", "Symbol", "Side", "Shares", "Price", "Value", "Commission", "Net" },
 				new string[] { "columnHeader34", "columnHeader8", "columnHeader9", "columnHeader7", "columnHeader6", "SharesPrice", "Commission", "RptNet" });
 		}

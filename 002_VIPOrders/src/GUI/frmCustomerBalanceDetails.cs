@@ -21,7 +21,7 @@ namespace VIPOrders.GUI
 
 		protected override void Report()
 		{
-			Show(Ask(config.MSG_BALANCE_DETAILS, "<BRequest><NIN>" + nin + "</NIN></BRequest>"), "Details", new string[] { "Cash", "Held", "Available", "Uncollected", "PortfolioValue" },
+			ShowRows(Ask(config.MSG_BALANCE_DETAILS, "<BRequest><NIN>" + nin + "</NIN></BRequest>"), "Details", new string[] { "Cash", "Held", "Available", "Uncollected", "PortfolioValue" },
 				new string[] { "lblBalance", "RptHeld", "RptAvailable", "RptUncollected", "lblMarketValue" });
 		}
 	}

@@ -21,7 +21,7 @@ namespace VIPOrders.GUI
 
 		protected override void Report()
 		{
-			Show(Ask(config.MSG_CUSTOMER_DETAILS, "<DRequest><NIN>" + nin + "</NIN></DRequest>"), "Response", new string[] { "NIN", "Name", "Name_Eng", "Mobile", "Fund" },
+			ShowRows(Ask(config.MSG_CUSTOMER_DETAILS, "<DRequest><NIN>" + nin + "</NIN></DRequest>"), "Response", new string[] { "NIN", "Name", "Name_Eng", "Mobile", "Fund" },
 				new string[] { "columnHeader35", "columnHeader36", "columnHeader36", "lblPhone", "FundInfo_LinkTitle" });
 		}
 	}

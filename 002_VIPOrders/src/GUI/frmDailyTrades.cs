@@ -22,7 +22,7 @@ namespace VIPOrders.GUI
 
 		protected override void Report()
 		{
-			Show(Ask(config.MSG_TRADES, "<TRequest><NIN>" + (chkAllNins.Checked ? "" : config.strCurrentNIN) + "</NIN><Date>" + DateTime.Now.ToString("yyyy-MM-dd") + "</Date><CompCode></CompCode>" + Lang + "</TRequest>"),
+			ShowRows(Ask(config.MSG_TRADES, "<TRequest><NIN>" + (chkAllNins.Checked ? "" : config.strCurrentNIN) + "</NIN><Date>" + DateTime.Now.ToString("yyyy-MM-dd") + "</Date><CompCode></CompCode>" + Lang + "</TRequest>"),
 				"Trade", new string[] { "NIN", "Name", "Side", "Symbol", "Shares", "Price", "Value", "Time" },
 				new string[] { "columnHeader35", "columnHeader36", "columnHeader9", "columnHeader8", "columnHeader7", "columnHeader6", "SharesPrice", "columnHeader5" });
 		}

@@ -27,7 +27,7 @@ namespace VIPOrders.GUI
 			XMLOrders reply = (XMLOrders)(chkAllNins.Checked
 				? orders.GetOrderByUser(config, config.MSG_GET_ORDERS_BY_USER, config.MSG_BY_DATE, today, "", config._VERSION_NUMBER, loginDate)
 				: orders.GetOrder(config, config.MSG_GET_ORDERS, config.MSG_BY_DATE, today, "", config.strCurrentNIN, config._VERSION_NUMBER, loginDate, true))[1];
-			Show(null, "", new string[0], new string[] { "columnHeader34", "columnHeader35", "columnHeader36", "columnHeader9", "columnHeader8", "columnHeader7", "columnHeader6", "columnHeader2", "columnHeader3" });
+			ShowRows(null, "", new string[0], new string[] { "columnHeader34", "columnHeader35", "columnHeader36", "columnHeader9", "columnHeader8", "columnHeader7", "columnHeader6", "columnHeader2", "columnHeader3" });
 			foreach (DataRow order in reply.Tables["Orders"].Rows)
 			{
 				lstReport.Items.Add(new ListViewItem(new string[] { order["SL_NO"].ToString(), order["NIN"].ToString(), order["Name"].ToString(), order["OrdType"].ToString(),

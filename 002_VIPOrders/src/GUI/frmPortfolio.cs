@@ -23,7 +23,7 @@ namespace VIPOrders.GUI
 		protected override void Report()
 		{
 			XmlDocument reply = Ask(config.MSG_PORTFOLIO, "<PRequest><NIN>" + nin + "</NIN>" + Lang + "</PRequest>");
-			Show(reply, "Holding", new string[] { "NIN", "Symbol", "Quantity", "AvgCost", "LastPrice", "MarketValue" },
+			ShowRows(reply, "Holding", new string[] { "NIN", "Symbol", "Quantity", "AvgCost", "LastPrice", "MarketValue" },
 				new string[] { "columnHeader35", "columnHeader8", "columnHeader7", "RptAvgCost", "columnHeader39", "lblMarketValue" });
 			decimal total = 0;
 			foreach (ListViewItem item in lstReport.Items) total += decimal.Parse(item.SubItems[5].Text, CultureInfo.InvariantCulture);

@@ -71,7 +71,7 @@ namespace VIPOrders.GUI
 		}
 
 		/// <summary>Shows each row element of the reply: its fields in the columns, under the headers of the language keys.</summary>
-		protected void Show(XmlDocument reply, string row, string[] fields, string[] headerKeys)
+		protected void ShowRows(XmlDocument reply, string row, string[] fields, string[] headerKeys)
 		{
 			lstReport.BeginUpdate();
 			lstReport.Clear();

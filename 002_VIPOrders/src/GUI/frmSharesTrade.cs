@@ -25,7 +25,7 @@ namespace VIPOrders.GUI
 
 		protected override void Report()
 		{
-			Show(Ask(config.MSG_TRADES, "<TRequest><NIN></NIN><Date>" + DateTime.Now.ToString("yyyy-MM-dd") + "</Date><CompCode>" + cboShare.SelectedValue + "</CompCode>" + Lang + "</TRequest>"),
+			ShowRows(Ask(config.MSG_TRADES, "<TRequest><NIN></NIN><Date>" + DateTime.Now.ToString("yyyy-MM-dd") + "</Date><CompCode>" + cboShare.SelectedValue + "</CompCode>" + Lang + "</TRequest>"),
 				"Trade", new string[] { "NIN", "Name", "Side", "Shares", "Price", "Value", "Time" },
 				new string[] { "columnHeader35", "columnHeader36", "columnHeader9", "columnHeader7", "columnHeader6", "SharesPrice", "columnHeader5" });
 		}

@@ -29,7 +29,7 @@ namespace VIPOrders.GUI
 		protected override void Report()
 		{
 			XmlDocument reply = Ask(config.MSG_STATEMENT, "<SRequest><NIN>" + config.strCurrentNIN + "</NIN><From>" + dtpFrom.Value.ToString("yyyy-MM-dd") + "</From><To>" + dtpTo.Value.ToString("yyyy-MM-dd") + "</To>" + Lang + "</SRequest>");
-			Show(null, "", new string[0], new string[] { "columnHeader4", "RptDescription", "RptDebit", "RptCredit", "lblBalance" });
+			ShowRows(null, "", new string[0], new string[] { "columnHeader4", "RptDescription", "RptDebit", "RptCredit", "lblBalance" });
 			if (reply == null) return;
 			decimal balance = decimal.Parse(reply.GetElementsByTagName("Opening").Item(0).InnerText, CultureInfo.InvariantCulture);
 			lstReport.Items.Add(new ListViewItem(new string[] { dtpFrom.Value.ToString("dd/MM/yyyy"), config.OutLangData("RptOpening"), "", "", balance.ToString("#,0.00") }));

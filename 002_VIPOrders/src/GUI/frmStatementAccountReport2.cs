@@ -25,7 +25,7 @@ namespace VIPOrders.GUI
 
 		protected override void Report()
 		{
-			Show(Ask(config.MSG_OPERATIONAL_STATEMENT, "<SRequest><From>" + dtpFrom.Value.ToString("yyyy-MM-dd") + "</From><To>" + dtpTo.Value.ToString("yyyy-MM-dd") + "</To>" + Lang + "</SRequest>"),
+			ShowRows(Ask(config.MSG_OPERATIONAL_STATEMENT, "<SRequest><From>" + dtpFrom.Value.ToString("yyyy-MM-dd") + "</From><To>" + dtpTo.Value.ToString("yyyy-MM-dd") + "</To>" + Lang + "</SRequest>"),
 				"Trade", new string[] { "Date", "NIN", "Name", "Symbol", "Side", "Value", "Commission", "Funded" },
 				new string[] { "columnHeader4", "columnHeader35", "columnHeader36", "columnHeader8", "columnHeader9", "SharesPrice", "Commission", "RptFunded" });
 		}
