@@ -45,11 +45,8 @@ namespace VIPOrders.BAL
 		/// <summary>The server's message for a refused request, "" for an accepted one.</summary>
 		private static string send(clsConfiguration config, string srv, string message, string loginDate)
 		{
-			string reply = config.HTTP.request(config, srv, message, loginDate);
-			if (reply.Trim() == "-1") return config.OutLangData("ConnectionLost");
-			XmlDocument doc = new XmlDocument();
-			doc.XmlResolver = null;
-			doc.LoadXml(reply);
+			XmlDocument doc = config.HTTP.requestXml(config, srv, message, loginDate);
+			if (doc == null) return config.OutLangData("ConnectionLost");
 			return doc.GetElementsByTagName("ResCode").Item(0).InnerText == "0" ? "" : doc.GetElementsByTagName("ResDesc").Item(0).InnerText;
 		}
 

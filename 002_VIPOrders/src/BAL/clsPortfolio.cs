@@ -8,10 +8,7 @@ namespace VIPOrders.BAL
 	{
 		public string getPrtfolioValue(clsConfiguration config, string nin, string loginDate)
 		{
-			string reply = config.HTTP.request(config, config.MSG_GET_PORTFOLIO_VALUE, "<PRequest><NIN>" + nin + "</NIN></PRequest>", loginDate);
-			XmlDocument doc = new XmlDocument();
-			doc.XmlResolver = null;
-			doc.LoadXml(reply);
+			XmlDocument doc = config.HTTP.requestXml(config, config.MSG_GET_PORTFOLIO_VALUE, "<PRequest><NIN>" + nin + "</NIN></PRequest>", loginDate);
 			return doc.GetElementsByTagName("PortfolioValue").Item(0).InnerText;
 		}
 	}

@@ -3,6 +3,7 @@ using System.Data;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Xml;
 
 namespace VIPOrders.Common
 {
@@ -72,6 +73,17 @@ namespace VIPOrders.Common
 				+ "<Version>" + config._VERSION_NUMBER + "</Version><LstLogin>" + loginDate + "</LstLogin>"
 				+ "<SessionID>" + session + "</SessionID></Request>";
 			return send(config.strURLOrder, xml, HTTPMethod.HTTP_POST, true);
+		}
+
+		/// <summary>Sends a request as request does and reads the reply; null when the server lost the session ("-1").</summary>
+		public XmlDocument requestXml(clsConfiguration config, string srv, string message, string loginDate)
+		{
+			string reply = request(config, srv, message, loginDate);
+			if (reply.Trim() == "-1") return null;
+			XmlDocument doc = new XmlDocument();
+			doc.XmlResolver = null;
+			doc.LoadXml(reply);
+			return doc;
 		}
 
 		/// <summary>The XML of a request dataset, written through tempFile.</summary>

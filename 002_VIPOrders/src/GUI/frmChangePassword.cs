@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using VIPOrders.BAL;
 using VIPOrders.Common;
 
 namespace VIPOrders.GUI
@@ -60,10 +61,8 @@ namespace VIPOrders.GUI
 				MessageBox.Show(config.OutLangData("PswDiffer"));
 				return;
 			}
-			XmlDocument doc = new XmlDocument();
-			doc.XmlResolver = null;
-			doc.LoadXml(config.HTTP.request(config, config.MSG_CHANGE_PASSWORD, "<PRequest><Old>" + txtOld.Text + "</Old><New>" + txtNew.Text + "</New><Lang>"
-				+ (config.CurrentLanguage == (int)LanguageId.English ? config.LNG_ENGLISH : config.LNG_ARABIC) + "</Lang></PRequest>", loginDate));
+			XmlDocument doc = config.HTTP.requestXml(config, config.MSG_CHANGE_PASSWORD, "<PRequest><Old>" + txtOld.Text + "</Old><New>" + txtNew.Text + "</New><Lang>"
+				+ clsCompanies.lang(config) + "</Lang></PRequest>", loginDate);
 			MessageBox.Show(doc.GetElementsByTagName("ResDesc").Item(0).InnerText);
 			if (doc.GetElementsByTagName("ResCode").Item(0).InnerText == "0") DialogResult = DialogResult.OK;
 		}

@@ -97,10 +97,7 @@ namespace VIPOrders.GUI
 		/// <summary>The shares the customer's balance buys at the price, the commission (at least 30) included.</summary>
 		private decimal AllBalance(string nin)
 		{
-			string reply = config.HTTP.request(config, config.MSG_BALANCE_REQUEST, "<BRequest><NIN>" + nin + "</NIN></BRequest>", loginDate);
-			XmlDocument doc = new XmlDocument();
-			doc.XmlResolver = null;
-			doc.LoadXml(reply);
+			XmlDocument doc = config.HTTP.requestXml(config, config.MSG_BALANCE_REQUEST, "<BRequest><NIN>" + nin + "</NIN></BRequest>", loginDate);
 			decimal balance = decimal.Parse(doc.GetElementsByTagName("Balance").Item(0).InnerText, CultureInfo.InvariantCulture);
 			decimal rate = decimal.Parse(config.strComession, CultureInfo.InvariantCulture);
 			decimal unit = decimal.Parse(price, CultureInfo.InvariantCulture);

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using VIPOrders.BAL;
 using VIPOrders.Common;
 using VIPOrders.XML;
 
@@ -28,15 +29,12 @@ namespace VIPOrders.GUI
 			RightToLeft = config.CurrentLanguage == (int)LanguageId.English ? RightToLeft.No : RightToLeft.Yes;
 			Text = config.OutLangData("menuItem24") + title;
 
-			string reply = config.HTTP.request(config, config.MSG_GET_ORDER_STATUS, "<HRequest><SL_NO>" + slNo + "</SL_NO><Lang>" + (config.CurrentLanguage == (int)LanguageId.English ? config.LNG_ENGLISH : config.LNG_ARABIC) + "</Lang></HRequest>", loginDate);
-			if (reply.Trim() == "-1")
+			XmlDocument doc = config.HTTP.requestXml(config, config.MSG_GET_ORDER_STATUS, "<HRequest><SL_NO>" + slNo + "</SL_NO><Lang>" + clsCompanies.lang(config) + "</Lang></HRequest>", loginDate);
+			if (doc == null)
 			{
 				MessageBox.Show(config.OutLangData("ConnectionLost"));
 				return;
 			}
-			XmlDocument doc = new XmlDocument();
-			doc.XmlResolver = null;
-			doc.LoadXml(reply);
 			foreach (XmlNode step in doc.GetElementsByTagName("History"))
 			{
 				lstHistory.Items.Add(new ListViewItem(new string[] { step["Time"].InnerText, step["Event"].InnerText, step["Shares"].InnerText, step["Price"].InnerText }));

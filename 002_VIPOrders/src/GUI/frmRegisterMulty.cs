@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using VIPOrders.BAL;
 using VIPOrders.Common;
 using VIPOrders.XML;
 
@@ -59,11 +60,8 @@ namespace VIPOrders.GUI
 		/// <summary>Has the server check the number and password; a refusal is shown and the form stays.</summary>
 		private void btnOK_Click(object sender, EventArgs e)
 		{
-			string reply = config.HTTP.request(config, config.MSG_CHECK_CUSTOMER, "<RRequest><NIN>" + txtNin.Text.Trim() + "</NIN><Password>" + txtPassword.Text + "</Password><Lang>"
-				+ (config.CurrentLanguage == (int)LanguageId.English ? config.LNG_ENGLISH : config.LNG_ARABIC) + "</Lang></RRequest>", loginDate);
-			XmlDocument doc = new XmlDocument();
-			doc.XmlResolver = null;
-			doc.LoadXml(reply);
+			XmlDocument doc = config.HTTP.requestXml(config, config.MSG_CHECK_CUSTOMER, "<RRequest><NIN>" + txtNin.Text.Trim() + "</NIN><Password>" + txtPassword.Text + "</Password><Lang>"
+				+ clsCompanies.lang(config) + "</Lang></RRequest>", loginDate);
 			if (doc.GetElementsByTagName("ResCode").Item(0).InnerText != "0")
 			{
 				MessageBox.Show(doc.GetElementsByTagName("ResDesc").Item(0).InnerText);

@@ -25,9 +25,7 @@ namespace VIPOrders.GUI
 			this.mode = mode;
 			this.loginDate = loginDate;
 			bool english = config.CurrentLanguage == (int)LanguageId.English;
-			XmlDocument doc = new XmlDocument();
-			doc.XmlResolver = null;
-			doc.LoadXml(config.HTTP.request(config, config.MSG_CUSTOMER_DETAILS, "<DRequest><NIN>" + nin + "</NIN></DRequest>", loginDate));
+			XmlDocument doc = config.HTTP.requestXml(config, config.MSG_CUSTOMER_DETAILS, "<DRequest><NIN>" + nin + "</NIN></DRequest>", loginDate);
 			lblCustomer = new Label();
 			lblCustomer.Text = nin + "  " + doc.GetElementsByTagName(english ? "Name_Eng" : "Name").Item(0).InnerText + "  " + doc.GetElementsByTagName("Mobile").Item(0).InnerText;
 			lblCustomer.Location = new Point(10, 12);
@@ -51,9 +49,7 @@ namespace VIPOrders.GUI
 
 		private void btnSave_Click(object sender, EventArgs e)
 		{
-			XmlDocument doc = new XmlDocument();
-			doc.XmlResolver = null;
-			doc.LoadXml(config.HTTP.request(config, config.MSG_FOLLOW_CUSTOMER, "<FRequest><NIN>" + nin + "</NIN><Mode>" + mode + "</Mode></FRequest>", loginDate));
+			XmlDocument doc = config.HTTP.requestXml(config, config.MSG_FOLLOW_CUSTOMER, "<FRequest><NIN>" + nin + "</NIN><Mode>" + mode + "</Mode></FRequest>", loginDate);
 			MessageBox.Show(doc.GetElementsByTagName("ResDesc").Item(0).InnerText);
 			if (doc.GetElementsByTagName("ResCode").Item(0).InnerText == "0") DialogResult = DialogResult.OK;
 		}

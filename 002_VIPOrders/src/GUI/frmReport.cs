@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using VIPOrders.BAL;
 using VIPOrders.Common;
 
 namespace VIPOrders.GUI
@@ -58,15 +59,8 @@ namespace VIPOrders.GUI
 		/// <summary>Sends the request and returns the reply, or null (with the message shown) when the session was lost.</summary>
 		protected XmlDocument Ask(string srv, string message)
 		{
-			string reply = config.HTTP.request(config, srv, message, loginDate);
-			if (reply.Trim() == "-1")
-			{
-				MessageBox.Show(config.OutLangData("ConnectionLost"));
-				return null;
-			}
-			XmlDocument doc = new XmlDocument();
-			doc.XmlResolver = null;
-			doc.LoadXml(reply);
+			XmlDocument doc = config.HTTP.requestXml(config, srv, message, loginDate);
+			if (doc == null) MessageBox.Show(config.OutLangData("ConnectionLost"));
 			return doc;
 		}
 
@@ -89,6 +83,6 @@ namespace VIPOrders.GUI
 			lstReport.EndUpdate();
 		}
 
-		protected string Lang { get { return "<Lang>" + (English ? config.LNG_ENGLISH : config.LNG_ARABIC) + "</Lang>"; } }
+		protected string Lang { get { return "<Lang>" + clsCompanies.lang(config) + "</Lang>"; } }
 	}
 }
