@@ -672,6 +672,8 @@ namespace VIPOrders
 			{
 				VIPOrders.GUI.frmLogin frmLogin = new VIPOrders.GUI.frmLogin(config);
 				frmLogin.ShowDialog();
+				// The dialog ends by hiding or disposing itself, after which Mono leaves this form disabled.
+				this.Enabled = true;
 			}
 			catch
 			{}

@@ -176,6 +176,7 @@ namespace VIPOrders
                             lst.SubItems["DisclosedVolume"].Text = rows[0]["DisclosedVolume"].ToString();
 
                         lst.SubItems["Type"].Text = rows[0]["OrdType"].ToString();
+                        lst.SubItems["OrderValidity"].Text = rows[0]["OrderValidity"].ToString();
 
                         // Symbol shows CmpCode when CurrentLanguage is 2 and ArbCode otherwise.
                         // funSelectOrder matches on the same rule, so keep the two in step.
@@ -190,6 +191,9 @@ namespace VIPOrders
                         if (_Status.ToUpper().IndexOf("CAN") >= 0 || _Status.IndexOf("ملغ") >= 0)
                             lst.BackColor = Color.Red;
 
+
+                        // The matched row is removed below, so its values go into the row the item holds.
+                        ((DataRow)lst.SubItems["DataRow"].Tag).ItemArray = rows[0].ItemArray;
 
                         // Matched rows are deleted from the table here, so the append loop below
                         // sees only orders that are not yet in the list. Matching must therefore
@@ -296,6 +300,11 @@ namespace VIPOrders
                     if (_Status.ToUpper().IndexOf("CAN") >= 0 || _Status.IndexOf("ملغ") >= 0)
                         lstItem.BackColor = Color.Red;
 
+                    lstItem.SubItems.Add(dr["OrderValidity"].ToString());
+                    lstItem.SubItems[lstItem.SubItems.Count - 1].Name = "OrderValidity";
+                    lstItem.SubItems.Add("DataRow");
+                    lstItem.SubItems[lstItem.SubItems.Count - 1].Name = "DataRow";
+                    lstItem.SubItems[lstItem.SubItems.Count - 1].Tag = dr;
                     lstOrdersByUser.Items.Add(lstItem);
                 }
                 lstOrdersByUser.EndUpdate();

@@ -90,7 +90,7 @@ namespace VIPOrders
 		private void lnkFundInfo_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			frmFundInfo frm = new frmFundInfo(config, config.strCurrentNIN, config.strCurrentNINName, CollectedBalance, UnCollectedBalance, BuyOrdersInMarket, txtAvCredit.Text, txtDebt.Text, CreditRatio);
-			frm.ShowDialog();
+			frm.Show();
 		}
 	}
 }

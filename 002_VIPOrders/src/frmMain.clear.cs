@@ -213,7 +213,7 @@ namespace VIPOrders
                             objNinItem.SubItems.Add(strToVol);
                             objNinItem.SubItems.Add(decimal.Parse(strLTrd == "" ? "0" : strLTrd).ToString());
                             objNinItem.SubItems.Add(strClosPic);
-                            objNinItem.SubItems.Add(strChangePerc);
+                            objNinItem.SubItems.Add(strChanPer);
                             objNinItem.SubItems.Add(strChanVal);
 
                             decimal strTmpAsk = decimal.Parse(strAskPric == "" ? "0" : strAskPric);
@@ -331,9 +331,9 @@ namespace VIPOrders
                             {
                                 lstSharesInfo.Items[foundInd].SubItems[7].BackColor = cbColor;
                             }
-                            if (lstSharesInfo.Items[foundInd].SubItems[4].Text != strChangePerc)
+                            if (lstSharesInfo.Items[foundInd].SubItems[4].Text != strChanPer)
                             {
-                                lstSharesInfo.Items[foundInd].SubItems[4].Text = strChangePerc;
+                                lstSharesInfo.Items[foundInd].SubItems[4].Text = strChanPer;
                             }
                             else
                             {

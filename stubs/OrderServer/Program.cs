@@ -104,7 +104,8 @@ namespace OrderServer
 			string srv = request.Descendants("Srv").First().Value;
 			XElement sessionId = request.Descendants("SessionID").FirstOrDefault();
 			XElement user = null;
-			if (sessionId != null && sessionId.Value != "" && !sessions.TryGetValue(sessionId.Value, out user)) return "-1";
+			// An unknown session gets "-1", except for the share and market requests (200 to 203), which carry no customer data.
+			if (sessionId != null && sessionId.Value != "" && !sessions.TryGetValue(sessionId.Value, out user) && !srv.StartsWith("2")) return "-1";
 			XElement message = request.Descendants("Message").First();
 			string Field(string name) { XElement e = message.Descendants(name).FirstOrDefault(); return e == null ? "" : e.Value; }
 			switch (srv)

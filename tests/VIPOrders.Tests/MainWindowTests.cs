@@ -93,6 +93,7 @@ namespace VIPOrders.Tests
                 Assert.Equal("multi", ui.Config.strLoginID);
                 Assert.Equal("multi_investor", ui.Config.g_loginResponse.Tables["LogResponse"].Rows[0]["InvestorType"]);
                 Assert.True(main.Visible);
+                Assert.True(main.Enabled);
             }
         }
 

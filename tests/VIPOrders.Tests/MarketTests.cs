@@ -80,6 +80,7 @@ namespace VIPOrders.Tests
                 Assert.Equal(new[] { "QNBK" }, watch.Items.Cast<ListViewItem>().Select(i => i.SubItems[9].Text));
                 Assert.Equal("QNBK", watch.Items[0].SubItems[9].Text);
                 Assert.Equal("151", watch.Items[0].SubItems[2].Text);
+                Assert.Equal("0.67", watch.Items[0].SubItems[4].Text);
                 Assert.Equal(Color.FromArgb(0, 255, 0), watch.Items[0].BackColor);
                 Assert.Equal("165", Text(main, "lblLimitUp"));
                 Assert.Equal("135", Text(main, "lblLimitDown"));
@@ -95,6 +96,7 @@ namespace VIPOrders.Tests
                 Assert.Equal(Color.FromArgb(255, 102, 102), watch.Items[1].BackColor);
                 Ui.Call(main, "tmrPrices_Tick", null, null);
                 Assert.Equal(5, watch.Items.Count);
+                Assert.Equal("-1.25", watch.Items[1].SubItems[4].Text);
             }
         }
 
@@ -144,10 +146,12 @@ namespace VIPOrders.Tests
                 Assert.True(Ui.Get<bool>(main, "ClientCanHaveFund"));
 
                 string nin = null;
-                ui.OnDialog<frmFundInfo>(form => nin = Ui.Get<TextBox>(form, "txtNIN").Text);
+                ui.OnDialog<frmFundInfo>(form => { nin = Ui.Get<TextBox>(form, "txtNIN").Text; Ui.Get<Button>(form, "btnClose").PerformClick(); });
                 Ui.Get<LinkLabel>(main, "lnkFundInfo").Visible = true;
                 Ui.Call(main, "lnkFundInfo_LinkClicked", null, null);
+                Ui.Settle();
                 Assert.Equal("1003", nin);
+                Assert.True(main.Enabled);
             }
         }
 

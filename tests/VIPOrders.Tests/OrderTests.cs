@@ -179,6 +179,25 @@ namespace VIPOrders.Tests
         }
 
         [Fact]
+        public void AmendingFromTheUsersOrdersTab_SendsTheNewQuantity()
+        {
+            using (Ui ui = new Ui())
+            {
+                frmMain main = Start(ui);
+                Send(ui, main, true, 140, 10);
+                Get<TabControl>(main, "tabControl1").SelectedIndex = 1;
+                // The second refresh updates the listed order in place.
+                Refresh(main);
+                Select(Get<ListView>(main, "lstOrdersByUser"), 0);
+                Get<MenuItem>(main, "menuItem22").PerformClick();
+                Assert.False(Get<ComboBox>(main, "cboSymbel").Enabled);
+                Get<NumericUpDown>(main, "cboSharesAmount").Value = 20;
+                Get<Button>(main, "btnSend").PerformClick();
+                Assert.Equal(20, ui.Server.Orders[0].Shares);
+            }
+        }
+
+        [Fact]
         public void CancellingOneOrder_AsksFirst_AndSeveralGoThroughTheCancelList()
         {
             using (Ui ui = new Ui())
@@ -279,6 +298,9 @@ namespace VIPOrders.Tests
                 Send(ui, main, true, 140, 10);
                 NewOrder(main);
                 ui.Server.ForgetSessions();
+                // The price timer refreshes the watch list's share without an error box.
+                Ui.Call(main, "tmrPrices_Tick", null, null);
+                Assert.DoesNotContain(ui.Messages, m => m.Contains("Error in"));
                 ui.OnDialog<frmDisconnect>(form => form.btnReconnect.PerformClick());
                 ui.OnDialog<frmLogin>(form => { form.txtUserName.Text = "broker"; form.txtPassword.Text = "broker"; form.btnGO.PerformClick(); });
                 Refresh(main);
