@@ -1,11 +1,5 @@
 using System;
-using System.Data;
-using System.Globalization;
-using System.Windows.Forms;
-using System.Xml;
-using VIPOrders.BAL;
 using VIPOrders.Common;
-using VIPOrders.XML;
 
 namespace VIPOrders.GUI
 {

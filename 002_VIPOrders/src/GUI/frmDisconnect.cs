@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using VIPOrders.BAL;
 using VIPOrders.Common;
-using VIPOrders.XML;
 
 namespace VIPOrders.GUI
 {

@@ -1,12 +1,10 @@
 using System;
-using System.Collections;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 using VIPOrders.BAL;
 using VIPOrders.Common;
-using VIPOrders.XML;
 
 namespace VIPOrders.GUI
 {

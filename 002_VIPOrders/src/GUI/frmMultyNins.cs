@@ -3,7 +3,6 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using VIPOrders.Common;
-using VIPOrders.XML;
 
 namespace VIPOrders.GUI
 {

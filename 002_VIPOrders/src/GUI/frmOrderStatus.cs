@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Xml;
 using VIPOrders.BAL;
 using VIPOrders.Common;
-using VIPOrders.XML;
 
 namespace VIPOrders.GUI
 {
