@@ -586,7 +586,8 @@ namespace VIPOrders
                     {
                         try
                         {
-                            string sExpirationDate = lstOrd.Items[intIndex].SubItems["ExpirationDateTime"].Text;
+                            // The users' orders list names its expiry cell "ordValidityDate".
+                            string sExpirationDate = (lstOrd.Items[intIndex].SubItems["ExpirationDateTime"] ?? lstOrd.Items[intIndex].SubItems["ordValidityDate"]).Text;
                             string[] arrDate = sExpirationDate.Split(new string[] { "/" }, StringSplitOptions.None);
                             if (arrDate.Length == 3)
                             {

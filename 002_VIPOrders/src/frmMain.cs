@@ -242,6 +242,8 @@ namespace VIPOrders
                 {
                     if (!btnChangeUser.Visible)
                     {
+                        // Mono's ComboBox drops its selection on Enter; select the typed number again.
+                        cboNinNum.SelectedIndex = cboNinNum.FindStringExact(cboNinNum.Text);
                         funSearchClient();
                     }
                     else

@@ -54,6 +54,25 @@ namespace VIPOrders.Tests
         }
 
         [Fact]
+        public void BrokerTypesACustomerNumberAndEnter_ThatCustomerLoads()
+        {
+            using (Ui ui = new Ui())
+            {
+                frmMain main = ui.Main("broker", "broker");
+                ComboBox nin = Ui.Get<ComboBox>(main, "cboNinNum");
+                nin.Text = "1003";
+                Assert.Equal(2, nin.SelectedIndex);
+                // Enter as Mono's message loop hands it to the box: WM_CHAR, then WM_KEYUP.
+                MethodInfo wndProc = typeof(ComboBox).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+                foreach (int message in new[] { 0x102, 0x101 })
+                    wndProc.Invoke(nin, new object[] { Message.Create(nin.Handle, message, (System.IntPtr)13, System.IntPtr.Zero) });
+                Ui.Settle();
+                Assert.Equal("1003", ui.Config.strCurrentNIN);
+                Assert.Equal("5,000.0", Ui.Get<Label>(main, "lblBalanceV").Text);
+            }
+        }
+
+        [Fact]
         public void Exit_AsksFirst_TrayMenuHidesAndShows()
         {
             using (Ui ui = new Ui())

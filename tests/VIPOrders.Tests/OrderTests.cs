@@ -179,11 +179,14 @@ namespace VIPOrders.Tests
         }
 
         [Fact]
-        public void AmendingFromTheUsersOrdersTab_SendsTheNewQuantity()
+        public void AmendingFromTheUsersOrdersTab_SendsTheNewQuantity_AndKeepsTheExpiry()
         {
             using (Ui ui = new Ui())
             {
                 frmMain main = Start(ui);
+                DateTime expiry = DateTime.Now.Date.AddDays(5);
+                Get<ComboBox>(main, "cbOrderValidity").SelectedValue = "6";
+                Get<DateTimePicker>(main, "dtpExpirationDate").Value = expiry;
                 Send(ui, main, true, 140, 10);
                 Get<TabControl>(main, "tabControl1").SelectedIndex = 1;
                 // The second refresh updates the listed order in place.
@@ -194,6 +197,7 @@ namespace VIPOrders.Tests
                 Get<NumericUpDown>(main, "cboSharesAmount").Value = 20;
                 Get<Button>(main, "btnSend").PerformClick();
                 Assert.Equal(20, ui.Server.Orders[0].Shares);
+                Assert.Equal(expiry, ui.Server.Orders[0].Expiry);
             }
         }
 
