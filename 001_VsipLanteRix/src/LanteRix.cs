@@ -81,6 +81,7 @@ namespace Vsip.LanteRix
 						// A product key without InstallDir is treated as a broken install and
 						// stops package initialization; a missing key is not an error and yields
 						// an empty list.
+						productKey.Close();
 						throw new ApplicationException("Unable to find the 'InstallDir' value in the product registry.");
 					}
 			
@@ -97,6 +98,7 @@ namespace Vsip.LanteRix
 					{
 						this.productVersion = (string)productKey.GetValue("Version");
 					}
+					productKey.Close();
 				}
 			}
 

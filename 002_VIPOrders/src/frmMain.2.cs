@@ -381,7 +381,7 @@ namespace VIPOrders
                         strPriceShares = cboPrice.Text.ToString();
                     }
 
-                    decimal intBalance = decimal.Parse(lblBalanceV.Text);
+                    decimal intBalance = lblBalanceV.Text == "-----" ? 0 : decimal.Parse(lblBalanceV.Text);
 
                     // The funds available for a buy are the balance plus txtAvCredit when
                     // ClientCanHaveFund is set. With balance 10000 and credit 5000, a total of
@@ -556,11 +556,14 @@ namespace VIPOrders
                         catch (Exception ex)
                         {
                             // A lost connection is recognised only by the exception message
-                            // "CONNECTIONLOST", compared without regard to case.
+                            // "CONNECTIONLOST", compared without regard to case. Any other error
+                            // is shown below as the message; neither is taken for success.
                             if (ex.Message.ToUpper() == "CONNECTIONLOST")
                             {
                                 MessageBox.Show(config.OutLangData("ConnectionLost"));
+                                return;
                             }
+                            strReturnMsg = ex.Message;
                         }
                     }
                     else
@@ -659,6 +662,7 @@ namespace VIPOrders
                         // The multi-client dialog returns its own message through strReturn. Empty
                         // means success, just as in the single-client branch.
                         strReturnMsg = mltConf.strReturn;
+                        mltConf.Dispose();
 
                     }
 
@@ -686,6 +690,7 @@ namespace VIPOrders
                     {
                         frmMultyOrdersResult multyOrders = new frmMultyOrdersResult(config, getSharedOrders());
                         multyOrders.ShowDialog();
+                        multyOrders.Dispose();
                         funSearchMultyClient("false");
                     }
                 }
@@ -743,7 +748,7 @@ namespace VIPOrders
                         strBuyStatus = "N";
                         strPriceShares = cboPrice.Text.ToString();
                     }
-                    decimal intBalance = decimal.Parse(lblBalanceV.Text);
+                    decimal intBalance = lblBalanceV.Text == "-----" ? 0 : decimal.Parse(lblBalanceV.Text);
                     if (ClientCanHaveFund)
                     {
                         intBalance = intBalance + decimal.Parse(txtAvCredit.Text);
@@ -881,7 +886,9 @@ namespace VIPOrders
                         if (ex.Message.ToUpper() == "CONNECTIONLOST")
                         {
                             MessageBox.Show(config.OutLangData("ConnectionLost"));
+                            return;
                         }
+                        strReturnMsg = ex.Message;
                     }
 
                     // A non-empty reply from UpdateOrder is shown as is, and the form keeps its
@@ -906,7 +913,10 @@ namespace VIPOrders
 
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
         #endregion
     }

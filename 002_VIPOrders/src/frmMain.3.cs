@@ -40,23 +40,18 @@ namespace VIPOrders
 				//DISPLAY THE CONFIRM MESSAGEBOX NOW
 				if(this.config.CurrentLanguage == 2)
 				{
-					// In language 2 the confirmation is asked only when no multi-client selection
-					// exists. With a selection, the cancel is sent without asking.
-					if(config.strXMLSelectedNin=="")
+					if(MessageBox.Show(strOrderType,config.OutLangData("MSG14"), MessageBoxButtons.YesNo, MessageBoxIcon.Question,MessageBoxDefaultButton.Button1 ) == DialogResult.No)
 					{
-						if(MessageBox.Show(strOrderType,config.OutLangData("MSG14"), MessageBoxButtons.YesNo, MessageBoxIcon.Question,MessageBoxDefaultButton.Button1 ) == DialogResult.No)
+						if(this.rdoBuy.Checked==true)
 						{
-							if(this.rdoBuy.Checked==true)
-							{
-								this.rdoBuy.Focus();
-							}
-							else
-							{
-								this.rdoSell.Focus();
-							}
-
-							return;
+							this.rdoBuy.Focus();
 						}
+						else
+						{
+							this.rdoSell.Focus();
+						}
+
+						return;
 					}
 				}
 				else
@@ -86,12 +81,14 @@ namespace VIPOrders
 				}
 				catch(Exception ex)
 				{
-					// Only a lost connection is reported. Any other exception is silent, and RES
-					// stays empty, so the refresh below still runs.
+					// A lost connection is reported with its own text, any other error with its
+					// message; either way the order was not cancelled and the screen stays.
 					if(ex.Message.ToUpper() == "CONNECTIONLOST")
 					{
 						MessageBox.Show(config.OutLangData("ConnectionLost"));
+						return;
 					}
+					RES = ex.Message;
 				}
 
 				// A non-empty result is shown as the server's message, and the screen is not
@@ -178,12 +175,12 @@ namespace VIPOrders
 					// If no Balance element is found, balance still holds the whole response text,
 					// so this parse throws and the portfolio value is not refreshed either.
 					// Example: 1234567.891 shows as "1,234,567.89" and 0.5 shows as "0.5".
-					lblBalanceV.Text = double.Parse(balance).ToString("###,###,###,##0.0#");
+					lblBalanceV.Text = double.Parse(balance, NFormat).ToString("###,###,###,##0.0#");
 				}
 
 				VIPOrders.BAL.clsPortfolio clsPortfolio = new VIPOrders.BAL.clsPortfolio();
 
-				lblPortfolioValue.Text = double.Parse(clsPortfolio.getPrtfolioValue(config,config.strCurrentNIN,_LOGIN_DATE)).ToString("###,###,###,##0.0#");
+				lblPortfolioValue.Text = double.Parse(clsPortfolio.getPrtfolioValue(config,config.strCurrentNIN,_LOGIN_DATE), NFormat).ToString("###,###,###,##0.0#");
 
 				funFundingParameters();
 				
@@ -408,6 +405,7 @@ namespace VIPOrders
 				{
 					VIPOrders.GUI.frmMultyNins testForm = new VIPOrders.GUI.frmMultyNins(config);
 					testForm.ShowDialog();
+					testForm.Dispose();
 					
 
 				}
@@ -611,9 +609,8 @@ namespace VIPOrders
 				lblNameV.Visible = false;
 				lblMob.Visible = false;
 				lblNin.Visible = false;
-				// This runs after the switch for every user type, so the search button ends up
-				// enabled for monitor_broker as well.
-				btnSearch.Enabled=true;
+				// This runs after the switch for every user type; monitor_broker keeps it disabled.
+				btnSearch.Enabled=!MONITOR_USER;
 			}
 			catch{}
 		}

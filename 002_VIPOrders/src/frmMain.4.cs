@@ -195,7 +195,7 @@ namespace VIPOrders
                         double _ExeShrs = System.Convert.ToDouble(order["ExeShrs"]);
                         string _Status = order["Status"].ToString();
                         double _ShrsNo = System.Convert.ToDouble(order["ShrsNo"]);
-                        double _averagePrice = System.Convert.ToDouble(order["AvgPrice"]);
+                        double _averagePrice = System.Convert.ToDouble(order["AvgPrice"] != DBNull.Value ? order["AvgPrice"] : "0");
                         double _price = System.Convert.ToDouble(order["ShrPrc"]);
                         double _stopPrice = System.Convert.ToDouble(order["StopPrice"]);
 
@@ -316,15 +316,14 @@ namespace VIPOrders
                         {
                             expirationDate = DateTime.ParseExact(order["ExpirationDateTime"].ToString(), "dd-MM-yyyy", new System.Globalization.CultureInfo("ar-QA"));
                             string dte = expirationDate.ToString("dd/MM/yyyy");
-                            // Subitem 15 is addressed by position rather than by column name. For
-                            // items built below, position 15 is the one named FixType, so
-                            // reordering subitems changes which cell receives this date.
-                            if (existing_order.SubItems[15].Text != dte)
-                                existing_order.SubItems[15].Text = dte;
+                            // The expiry cell is the subitem named ExpirationDateTime, added
+                            // after the columns' cells for items built below.
+                            if (existing_order.SubItems["ExpirationDateTime"].Text != dte)
+                                existing_order.SubItems["ExpirationDateTime"].Text = dte;
                         }
                         catch
                         {
-                            existing_order.SubItems[15].Text = "";
+                            existing_order.SubItems["ExpirationDateTime"].Text = "";
                         }
 
 
@@ -397,7 +396,7 @@ namespace VIPOrders
                             double _ExeShrs = System.Convert.ToDouble(order["ExeShrs"]);
                             string _Status = order["Status"].ToString();
                             double _ShrsNo = System.Convert.ToDouble(order["ShrsNo"]);
-                            double _averagePrice = System.Convert.ToDouble(order["AvgPrice"] != null ? order["AvgPrice"] : "0");
+                            double _averagePrice = System.Convert.ToDouble(order["AvgPrice"] != DBNull.Value ? order["AvgPrice"] : "0");
                             double _price = System.Convert.ToDouble(order["ShrPrc"]);
                             if (_ExeShrs == _ShrsNo)
                                 new_order.SubItems.Add(_averagePrice.ToString("###,###,###.00"));
@@ -524,6 +523,7 @@ namespace VIPOrders
             {
                 //General Exception
                
+                lstOrders.EndUpdate();
                 MessageBox.Show(ex.Message + "\n\r" + ex.StackTrace);
             }
         }

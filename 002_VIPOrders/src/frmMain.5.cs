@@ -54,7 +54,7 @@ namespace VIPOrders
                                 _LOGIN_DATE);
                     }
 
-                    setSharedOrders(_Ob);
+                    setSharedOrders((VIPOrders.XML.XMLOrders)ar[1]);
                 }
                 catch (Exception ex)
                 {
@@ -311,6 +311,7 @@ namespace VIPOrders
             }
             catch (System.Exception ex)
             {
+                lstOrdersByUser.EndUpdate();
                 MessageBox.Show(ex.StackTrace);
             }
         }
@@ -342,9 +343,9 @@ namespace VIPOrders
         }
 
         /// <summary>
-        /// Selects Companies row intIndex. An out-of-range index throws and is swallowed.
-        /// cboShare's index is set only when intIndex is within its items, which assumes the combo
-        /// has the same row order as the table.
+        /// Selects row intIndex of the Companies view, in the order the grid shows it. An
+        /// out-of-range index throws and is swallowed. cboShare's index is set only when intIndex
+        /// is within its items, which assumes the combo has the same row order as the view.
         /// </summary>
         private void funSelectCompany(int intIndex)
         {
@@ -353,15 +354,15 @@ namespace VIPOrders
                 // With an empty Companies table nothing is selected.
                 if (config.g_Companies.Tables["Companies"].Rows.Count > 0)
                 {
-                    cboSymbel.SelectedValue= config.g_Companies.Tables["Companies"].Rows[intIndex]["CompCode"].ToString();
+                    cboSymbel.SelectedValue= config.g_Companies.Tables["Companies"].DefaultView[intIndex].Row["CompCode"].ToString();
                     if (config.CurrentLanguage == 2)
                     {
-                        cboShare.Text = config.g_Companies.Tables["Companies"].Rows[intIndex]["CMPEngName"].ToString();
+                        cboShare.Text = config.g_Companies.Tables["Companies"].DefaultView[intIndex].Row["CMPEngName"].ToString();
                         cboShare.SelectedText = cboShare.Text;
                     }
                     else 
                     {
-                        cboShare.Text = config.g_Companies.Tables["Companies"].Rows[intIndex]["CMPArabCode"].ToString();
+                        cboShare.Text = config.g_Companies.Tables["Companies"].DefaultView[intIndex].Row["CMPArabCode"].ToString();
                         cboShare.SelectedText = cboShare.Text;
                     }
 
@@ -561,7 +562,7 @@ namespace VIPOrders
                     // The empty-length test runs first so the char.IsNumber index is never
                     // negative. A price that does not end in a digit selects the price type from
                     // FixType instead of a price value.
-                    if (lstOrd.Items[intIndex].SubItems["Price"].Text.Length - 1 < 0 || !char.IsNumber(lstOrd.Items[intIndex].SubItems["Price"].Text.Replace(",", ""), lstOrd.Items[intIndex].SubItems["Price"].Text.Length - 1))
+                    if (lstOrd.Items[intIndex].SubItems["Price"].Text.Length - 1 < 0 || !char.IsNumber(lstOrd.Items[intIndex].SubItems["Price"].Text.Replace(",", ""), lstOrd.Items[intIndex].SubItems["Price"].Text.Replace(",", "").Length - 1))
                     {
                         if (lstOrd.Items[intIndex].SubItems["FixType"].Text == "1")
                             cboPriceType.SelectedIndex = 1;

@@ -262,15 +262,15 @@ namespace VIPOrders
                             }
                             else
                             {
-                                btnButAllAmount.Visible = true;
-                                lblAllBalance.Visible = true;
+                                btnButAllAmount.Visible = config.strXMLSelectedNin == "";
+                                lblAllBalance.Visible = config.strXMLSelectedNin == "";
                                 cbOrderValidity.Enabled = true;
                             }
                         }
                         else
                         {
-                            btnButAllAmount.Visible = true;
-                            lblAllBalance.Visible = true;
+                            btnButAllAmount.Visible = config.strXMLSelectedNin == "";
+                            lblAllBalance.Visible = config.strXMLSelectedNin == "";
                             cbOrderValidity.Enabled = true;
                         }
 
@@ -342,6 +342,7 @@ namespace VIPOrders
                 // refreshed.
                 VIPOrders.GUI.frmOrderFromFly frm = new VIPOrders.GUI.frmOrderFromFly("شراء", cboSymbel.Text, cboShare.Text, lblLimitUp.Text, lblLimitUp.Text, lblLimitDown.Text, lblBalanceV.Text, cboNinNum.Text, config, _LOGIN_DATE, lblLimitDown.Text, lblLimitUp.Text, getSharedOrders());
                 frm.ShowDialog();
+                frm.Dispose();
                 funGetBalance();
                 if (tabControl1.SelectedIndex == 0)
                     funFillOrdersDgd();
@@ -362,6 +363,7 @@ namespace VIPOrders
                 }
                 VIPOrders.GUI.frmOrderFromFly frm = new VIPOrders.GUI.frmOrderFromFly("شراء", cboSymbel.Text, cboShare.Text, "سعر السوق", lblLimitUp.Text, lblLimitDown.Text, lblBalanceV.Text, cboNinNum.Text, config, _LOGIN_DATE, lblLimitDown.Text, lblLimitUp.Text, getSharedOrders());
                 frm.ShowDialog();
+                frm.Dispose();
                 funGetBalance();
                 if (tabControl1.SelectedIndex == 0)
                     funFillOrdersDgd();
@@ -382,6 +384,7 @@ namespace VIPOrders
                 }
                 VIPOrders.GUI.frmOrderFromFly frm = new VIPOrders.GUI.frmOrderFromFly("شراء", cboSymbel.Text, cboShare.Text, lblLimitDown.Text, lblLimitUp.Text, lblLimitDown.Text, lblBalanceV.Text, cboNinNum.Text, config, _LOGIN_DATE, lblLimitDown.Text, lblLimitUp.Text, getSharedOrders());
                 frm.ShowDialog();
+                frm.Dispose();
                 funGetBalance();
                 if (tabControl1.SelectedIndex == 0)
                     funFillOrdersDgd();
@@ -402,6 +405,7 @@ namespace VIPOrders
                 }
                 VIPOrders.GUI.frmOrderFromFly frm = new VIPOrders.GUI.frmOrderFromFly("شراء", cboSymbel.Text, cboShare.Text, "-1", lblLimitUp.Text, lblLimitDown.Text, lblBalanceV.Text, cboNinNum.Text, config, _LOGIN_DATE, lblLimitDown.Text, lblLimitUp.Text, getSharedOrders());
                 frm.ShowDialog();
+                frm.Dispose();
                 funGetBalance();
                 if (tabControl1.SelectedIndex == 0)
                     funFillOrdersDgd();
@@ -422,6 +426,7 @@ namespace VIPOrders
                 }
                 VIPOrders.GUI.frmOrderFromFly frm = new VIPOrders.GUI.frmOrderFromFly("بيع", cboSymbel.Text, cboShare.Text, "سعر السوق", lblLimitUp.Text, lblLimitDown.Text, lblBalanceV.Text, cboNinNum.Text, config, _LOGIN_DATE, lblLimitDown.Text, lblLimitUp.Text, getSharedOrders());
                 frm.ShowDialog();
+                frm.Dispose();
                 funGetBalance();
                 if (tabControl1.SelectedIndex == 0)
                     funFillOrdersDgd();
@@ -442,6 +447,7 @@ namespace VIPOrders
                 }
                 VIPOrders.GUI.frmOrderFromFly frm = new VIPOrders.GUI.frmOrderFromFly("بيع", cboSymbel.Text, cboShare.Text, "-1", lblLimitUp.Text, lblLimitDown.Text, lblBalanceV.Text, cboNinNum.Text, config, _LOGIN_DATE, lblLimitDown.Text, lblLimitUp.Text, getSharedOrders());
                 frm.ShowDialog();
+                frm.Dispose();
                 funGetBalance();
                 if (tabControl1.SelectedIndex == 0)
                     funFillOrdersDgd();
@@ -520,7 +526,7 @@ namespace VIPOrders
                         bool sucess = false;
 
                         if (e.KeyCode == Keys.Back)
-                            cboName.Text = cboName.Text.Substring(1, cboName.Text.Length - 1);
+                            cboName.Text = cboName.Text.Substring(0, cboName.Text.Length - 1);
 
                         // Navigation keys must not start a new search, so they return before the
                         // search runs.
@@ -586,6 +592,7 @@ namespace VIPOrders
         {
             VIPOrders.GUI.frmChangePassword frm = new VIPOrders.GUI.frmChangePassword(config, _LOGIN_DATE);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void lnkCustomerBalanceDetails_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
@@ -1043,6 +1050,7 @@ namespace VIPOrders
         {
             VIPOrders.GUI.frmChangePassword frm = new VIPOrders.GUI.frmChangePassword(config, _LOGIN_DATE);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void menuItem32_Click(object sender, EventArgs e)

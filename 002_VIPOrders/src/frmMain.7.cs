@@ -245,8 +245,7 @@ namespace VIPOrders
 		/// <summary>
 		/// Switches the interface to English and left-to-right layout. The form is hidden while the
 		/// grids and the validity list are refilled in the new language, and the selected symbol is
-		/// restored afterwards. The customer combos and the label texts are refreshed on separate
-		/// threads.
+		/// restored afterwards. The label texts and the customer combos are refilled once it shows.
 		/// </summary>
 		private void menuItem39_Click(object sender, System.EventArgs e)
 		{
@@ -267,19 +266,21 @@ namespace VIPOrders
 
 				funFillCompaniesDgd();
 				this.PopulateOrderValidtyList();
-                Thread t = new Thread(new ThreadStart(funFillCustomerCombos));
-				t.Start();
 				if(tmpSelectedSymbolName!="")
 				{
 					cboSymbel.SelectedValue = tmpSelectedSymbolName;
 				}
-				Thread thForSetLanguage=new Thread(new ThreadStart(setLanguage));
-				thForSetLanguage.Start();
 				this.Show();
+				// Texts set while the form is hidden leave Mono's list headers empty; the customers
+				// come last, as their reload names the orders tab.
+				setLanguage();
+				funFillCustomerCombos();
 				this.Select();
 			}
 			catch
-			{}
+			{
+				this.Show();
+			}
 		}
 
 		/// <summary>
@@ -326,20 +327,19 @@ namespace VIPOrders
 				}
 				funFillCompaniesDgd();
 				this.PopulateOrderValidtyList();
-                Thread t = new Thread(new ThreadStart(funFillCustomerCombos));
-				t.Start();
 				if(tmpSelectedSymbolName!="")
 				{
 					cboSymbel.SelectedValue = tmpSelectedSymbolName;
 				}
-				Thread thForSetLanguage=new Thread(new ThreadStart(setLanguage));
-				thForSetLanguage.Start();
 
 				this.Show();
+				setLanguage();
+				funFillCustomerCombos();
 				this.Select();
 			}
 			catch
 			{
+				this.Show();
 			}
 		}
 
@@ -743,8 +743,7 @@ namespace VIPOrders
             if (strLmtUp != "" && strLmtDown != "" && (this.cboPriceType.SelectedIndex != 1) && (this.cboPriceType.SelectedIndex != 2))
             {
                 // Each limit is parsed only after its first character is confirmed to be a digit,
-                // so label text such as a placeholder is never passed to decimal.Parse on these
-                // two branches.
+                // so label text such as a placeholder is never passed to decimal.Parse.
                 if (char.IsNumber(strLmtUp, 0) && (this.cboPrice.Value > decimal.Parse(strLmtUp)))
                 {
                     MessageBox.Show(this.config.OutLangData("MSG26"));
@@ -753,7 +752,7 @@ namespace VIPOrders
                 {
                     MessageBox.Show(this.config.OutLangData("MSG26"));
                 }
-                else if ((this.cboPrice.Value > decimal.Parse(strLmtUp)) || (this.cboPrice.Value < decimal.Parse(strLmtDown)))
+                else if (char.IsNumber(strLmtUp, 0) && char.IsNumber(strLmtDown, 0) && ((this.cboPrice.Value > decimal.Parse(strLmtUp)) || (this.cboPrice.Value < decimal.Parse(strLmtDown))))
                 {
                     MessageBox.Show(this.config.OutLangData("MSG26"));
                 }

@@ -33,14 +33,15 @@ namespace VIPOrders
                 //Get company Data CMPDetials(tbl).
                 try
                 {
-                    // A failed detail fetch is ignored. The tables then keep whatever they last
-                    // held, and the Rows.Count check below decides whether anything is read.
+                    // After a failed detail fetch the tables still hold the last share's data,
+                    // so nothing is refreshed for this code.
                     objComp.getCompaniesDetails(config, strCompanyCode, true);
                 }
                 catch (System.Exception)
                 {
 
                    
+                    return;
                 }
 
                 string LimitUp = "";
@@ -281,6 +282,7 @@ namespace VIPOrders
                                 }
                             }
                             lstSharesInfo.Items.Add(objNinItem);
+                            foundInd = (Int16)objNinItem.Index;
                             favList.Add(strCompanyCode);
                             refreshFavourites(strCompanyCode, true, -1, false);
                             lstSharesInfo.EndUpdate();
@@ -369,11 +371,10 @@ namespace VIPOrders
                             }
                             lstSharesInfo.Items[foundInd].SubItems[3].Text = strClosPic;
 
-                            // Unlike the new-row branch, an empty last trade is not mapped to "0"
-                            // here, so it throws and ends this block.
-                            if (lstSharesInfo.Items[foundInd].SubItems[2].Text != decimal.Parse(strLTrd).ToString())
+                            // As in the new-row branch, an empty last trade is shown as "0".
+                            if (lstSharesInfo.Items[foundInd].SubItems[2].Text != decimal.Parse(strLTrd == "" ? "0" : strLTrd).ToString())
                             {
-                                lstSharesInfo.Items[foundInd].SubItems[2].Text = decimal.Parse(strLTrd).ToString();
+                                lstSharesInfo.Items[foundInd].SubItems[2].Text = decimal.Parse(strLTrd == "" ? "0" : strLTrd).ToString();
                             }
                             else
                             {
@@ -413,9 +414,8 @@ namespace VIPOrders
                         if (bCurrentInfo)
                         {
                             grpMarketDepth.Text = config.OutLangData("grpMarketDepth") + " - " + cboShare.Text;
-                            // This assumes the current share is in the watchlist. foundInd is
-                            // still 0 for a share just appended by the block above, which then
-                            // selects the first row.
+                            // This assumes the current share is in the watchlist; foundInd is its
+                            // row, also for a share just appended by the block above.
                             lstSharesInfo.Items[foundInd].Selected = true;
                             // The limits and the share count need a symbol that is actually
                             // selected, not just typed text.
@@ -488,7 +488,7 @@ namespace VIPOrders
                             lstMarketPriceBuy.Items.Add(objOrderBuyItem1_title);
                             ListViewItem objOrderBuyItem1 = new ListViewItem("");
                             // With no volume the average is skipped to avoid dividing by zero, and
-                            // only the zero total is shown, in the first column.
+                            // shown as 0.0 beside the zero total, as in the other tables.
                             if (dAvg > 0)
                             {
                                 objOrderBuyItem1.SubItems.Add(Math.Round(dSum / dAvg, 2).ToString());
@@ -497,6 +497,7 @@ namespace VIPOrders
                             }
                             else
                             {
+                                objOrderBuyItem1.SubItems.Add("0.0");
                                 objOrderBuyItem1.SubItems.Add(dAvg.ToString());
                                 lstMarketPriceBuy.Items.Add(objOrderBuyItem1);
                             }

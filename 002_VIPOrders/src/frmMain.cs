@@ -36,10 +36,8 @@ namespace VIPOrders
                     this.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
                 }
 
-                // setLanguage and funNewOrder run on plain threads, so they run alongside the rest
-                // of this load.
-                Thread thd3 = new Thread(setLanguage);
-                thd3.Start();
+                // setLanguage and funNewOrder set controls, so they run on this thread.
+                setLanguage();
 
                 funFillCompaniesDgd();
                 PopulateOrderValidtyList();
@@ -65,8 +63,7 @@ namespace VIPOrders
                 }
                 funSetCustomerSearchPanel();
 
-                Thread thd = new Thread(funNewOrder);
-                thd.Start();
+                funNewOrder();
                 tmrPrices.Start();
                 tmrRefreshOrders.Start();
                 funFundingParameters();
@@ -102,9 +99,9 @@ namespace VIPOrders
                 XMLCompany xmlDoc = (XMLCompany)dgdCompanies.DataSource;
                 if (xmlDoc.Tables["Companies"].Rows.Count > 0)
                 {
-                    // The row comes from the grid's current row, not from the hit test result.
-                    // Column 0 holds the company code.
-                    string CompanyCode = xmlDoc.Tables["Companies"].Rows[companyDataGrid.CurrentRowIndex].ItemArray[0].ToString();
+                    // The row comes from the grid's current row, not from the hit test result,
+                    // in the order the grid shows the table. Column 0 holds the company code.
+                    string CompanyCode = xmlDoc.Tables["Companies"].DefaultView[companyDataGrid.CurrentRowIndex].Row.ItemArray[0].ToString();
 
                     this.cboSymbel.SelectedValue = CompanyCode;
                     this.fillLables(CompanyCode);
@@ -131,6 +128,7 @@ namespace VIPOrders
                 // the lower limit in the fourth position instead.
                 frmOrderFromFly frm = new frmOrderFromFly("بيع", cboSymbel.Text, cboShare.Text, lblLimitUp.Text, lblLimitUp.Text, lblLimitDown.Text, lblBalanceV.Text, cboNinNum.Text, config, _LOGIN_DATE, lblLimitDown.Text, lblLimitUp.Text, getSharedOrders());
                 frm.ShowDialog();
+                frm.Dispose();
                 funGetBalance();
                 // After the dialog closes, only the orders grid on the visible tab is refreshed.
                 if (this.tabControl1.SelectedIndex == 0)
@@ -159,6 +157,7 @@ namespace VIPOrders
 
                 frmOrderFromFly frm = new frmOrderFromFly("بيع", cboSymbel.Text, cboShare.Text, lblLimitDown.Text, lblLimitUp.Text, lblLimitDown.Text, lblBalanceV.Text, cboNinNum.Text, config, _LOGIN_DATE, lblLimitDown.Text, lblLimitUp.Text, getSharedOrders());
                 frm.ShowDialog();
+                frm.Dispose();
                 funGetBalance();
                 if (this.tabControl1.SelectedIndex == 0)
                 {
@@ -221,8 +220,7 @@ namespace VIPOrders
 
                 pnlColored.Enabled = true;
 
-                Thread thd2 = new Thread(funCalculateOrderPrices);
-                thd2.Start();
+                funCalculateOrderPrices();
 
                 this.rdoSell.Focus();
                 changeOrderType(true);
@@ -257,7 +255,7 @@ namespace VIPOrders
                     if (cboNinNum.Text != "")
                     {
                         if (e.KeyCode == System.Windows.Forms.Keys.Back)
-                            cboNinNum.Text = cboNinNum.Text.Substring(1, cboNinNum.Text.Length - 1);
+                            cboNinNum.Text = cboNinNum.Text.Substring(0, cboNinNum.Text.Length - 1);
 
                         // Navigation keys leave the selection alone.
                         if (e.KeyCode == System.Windows.Forms.Keys.Left | e.KeyCode == System.Windows.Forms.Keys.Right | e.KeyCode == System.Windows.Forms.Keys.Up | e.KeyCode == System.Windows.Forms.Keys.Down | e.KeyCode == System.Windows.Forms.Keys.Prior | e.KeyCode == System.Windows.Forms.Keys.Next | e.KeyCode == System.Windows.Forms.Keys.Home | e.KeyCode == System.Windows.Forms.Keys.End)
@@ -407,8 +405,7 @@ namespace VIPOrders
                         lblAllBalance.Visible = true;
                     }
 
-                    Thread thd2 = new Thread(funCalculateOrderPrices);
-                    thd2.Start();
+                    funCalculateOrderPrices();
 
                     lblLimitDown.Visible = true;
                     lblLimitUp.Visible = true;
@@ -475,7 +472,7 @@ namespace VIPOrders
                     if (cboSymbel.Text != "")
                     {
                         if (e.KeyCode == System.Windows.Forms.Keys.Back)
-                            cboSymbel.Text = cboSymbel.Text.Substring(1, cboSymbel.Text.Length - 1);
+                            cboSymbel.Text = cboSymbel.Text.Substring(0, cboSymbel.Text.Length - 1);
 
                         if (e.KeyCode == System.Windows.Forms.Keys.Left | e.KeyCode == System.Windows.Forms.Keys.Right | e.KeyCode == System.Windows.Forms.Keys.Up | e.KeyCode == System.Windows.Forms.Keys.Down | e.KeyCode == System.Windows.Forms.Keys.Prior | e.KeyCode == System.Windows.Forms.Keys.Next | e.KeyCode == System.Windows.Forms.Keys.Home | e.KeyCode == System.Windows.Forms.Keys.End)
                             return;
@@ -547,7 +544,7 @@ namespace VIPOrders
                     if (cboShare.Text != "")
                     {
                         if (e.KeyCode == System.Windows.Forms.Keys.Back)
-                            cboShare.Text = cboShare.Text.Substring(1, cboShare.Text.Length - 1);
+                            cboShare.Text = cboShare.Text.Substring(0, cboShare.Text.Length - 1);
 
                         if (e.KeyCode == System.Windows.Forms.Keys.Left | e.KeyCode == System.Windows.Forms.Keys.Right | e.KeyCode == System.Windows.Forms.Keys.Up | e.KeyCode == System.Windows.Forms.Keys.Down | e.KeyCode == System.Windows.Forms.Keys.Prior | e.KeyCode == System.Windows.Forms.Keys.Next | e.KeyCode == System.Windows.Forms.Keys.Home | e.KeyCode == System.Windows.Forms.Keys.End)
                             return;
@@ -859,9 +856,8 @@ namespace VIPOrders
         }
 
         /// <summary>
-        /// This overload can be started on a worker thread from the form load, the search and the
-        /// symbol change, and it is also called directly from the amount events. The lock keeps two
-        /// of these calculations from interleaving their label writes.
+        /// This overload runs from the search, the symbol change and the amount events. The lock
+        /// keeps two of these calculations from interleaving their label writes.
         /// </summary>
         private void funCalculateOrderPrices()
         {
@@ -988,6 +984,10 @@ namespace VIPOrders
                             this.txtRiskFees.Visible = false;
                         }
                         lblTotalPriceV.Text = (arrowsTotPrice).ToString("N", numberFormat);
+                        // getRiskFees returns 0 for a client who can't be funded, and colours a
+                        // total above the balance red.
+                        if (!ClientCanHaveFund)
+                            getRiskFees(arrowsTotPrice);
 
                     }
                 }

@@ -73,6 +73,28 @@ namespace VIPOrders.Tests
         }
 
         [Fact]
+        public void LanguageTextsAndPrices_AreSetOnTheWindowsThread()
+        {
+            using (Ui ui = new Ui())
+            {
+                ui.Login("broker", "broker");
+                frmMain main = new frmMain(ui.Config);
+                System.Collections.Generic.HashSet<int> threads = new System.Collections.Generic.HashSet<int>();
+                foreach (string label in new[] { "lblNinNum", "lblSharesPriceV" })
+                    Ui.Get<Label>(main, label).TextChanged += (s, e) => threads.Add(System.Threading.Thread.CurrentThread.ManagedThreadId);
+                main.Show();
+                Ui.Get<Button>(main, "btnSearch").PerformClick();
+                Ui.Get<ComboBox>(main, "cboSymbel").SelectedValue = "QNBK";
+                Ui.Get<MenuItem>(main, "menuItem39").PerformClick();
+                Ui.Get<MenuItem>(main, "menuItem38").PerformClick();
+                Ui.Settle();
+                Assert.Equal(new[] { System.Threading.Thread.CurrentThread.ManagedThreadId }, threads);
+                Assert.Equal("0.00", Ui.Get<Label>(main, "lblSharesPriceV").Text);
+                Assert.Equal(ui.Config.OutLangData("lblNinNum"), Ui.Get<Label>(main, "lblNinNum").Text);
+            }
+        }
+
+        [Fact]
         public void Exit_AsksFirst_TrayMenuHidesAndShows()
         {
             using (Ui ui = new Ui())

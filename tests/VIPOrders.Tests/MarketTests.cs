@@ -97,6 +97,66 @@ namespace VIPOrders.Tests
                 Ui.Call(main, "tmrPrices_Tick", null, null);
                 Assert.Equal(5, watch.Items.Count);
                 Assert.Equal("-1.25", watch.Items[1].SubItems[4].Text);
+
+                // With the server gone, no share takes another's figures.
+                ui.Server.Stop();
+                Ui.Call(main, "tmrPrices_Tick", null, null);
+                Assert.Equal("151", watch.Items[0].SubItems[2].Text);
+            }
+        }
+
+        [Fact]
+        public void ChoosingAShareFromTheSortedGrid_TakesTheRowShown()
+        {
+            using (Ui ui = new Ui())
+            {
+                frmMain main = ui.Main("broker", "broker");
+                Ui.Get<Button>(main, "btnSearch").PerformClick();
+                DataGrid grid = Ui.Get<DataGrid>(main, "dgdCompanies");
+                // As a click on the code column's header sorts it: BRES, CBQK, DHBK, ...
+                ((DataTable)grid.DataSource).DefaultView.Sort = "CompCode";
+                Rectangle cell = grid.GetCellBounds(2, 0);
+                Ui.Call(main, "dgdCompanies_MouseUp", grid, new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0));
+                Assert.Equal("DHBK", Ui.Get<ComboBox>(main, "cboSymbel").SelectedValue);
+                // The table's third row (ORDS) was never chosen.
+                Assert.DoesNotContain("ORDS", Ui.Get<ListView>(main, "lstSharesInfo").Items.Cast<ListViewItem>().Select(i => i.SubItems[9].Text));
+            }
+        }
+
+        [Fact]
+        public void TypingAShareCode_CompletesIt_AndBackspaceTakesBackTheLastLetterTyped()
+        {
+            using (Ui ui = new Ui())
+            {
+                frmMain main = ui.Main("broker", "broker");
+                ComboBox symbol = Ui.Get<ComboBox>(main, "cboSymbel");
+                // "IQ" typed was completed to "IQCD"; Backspace took the selected "CD" away.
+                symbol.Text = "IQ";
+                Ui.Call(main, "cboSymbel_KeyPressed", symbol, new KeyEventArgs(Keys.Back));
+                Assert.Equal("IQCD", symbol.Text);
+                Assert.Equal(1, symbol.SelectionStart);
+            }
+        }
+
+        [Fact]
+        public void Balance_IsReadInTheServersFormat_WhateverTheCulture()
+        {
+            using (Ui ui = new Ui())
+            {
+                frmMain main = ui.Main("broker", "broker");
+                Ui.Get<ComboBox>(main, "cboNinNum").SelectedIndex = 0;
+                Ui.Get<Button>(main, "btnSearch").PerformClick();
+                ChooseShare(main, "QNBK");
+                Ui.Get<RadioButton>(main, "rdoBuy").Checked = true;
+                Ui.Get<NumericUpDown>(main, "cboPrice").Value = 151.1m;
+                Ui.Get<NumericUpDown>(main, "cboSharesAmount").Value = 100;
+                ui.Answer = DialogResult.Yes;
+                Ui.Get<Button>(main, "btnSend").PerformClick();
+                // 100,000 less 15,110 and a commission of 37.775.
+                System.Globalization.CultureInfo german = new System.Globalization.CultureInfo("de-DE");
+                System.Threading.Thread.CurrentThread.CurrentCulture = german;
+                Ui.Call(main, "funGetBalance");
+                Assert.InRange(double.Parse(Text(main, "lblBalanceV"), german), 84852.22, 84852.23);
             }
         }
 

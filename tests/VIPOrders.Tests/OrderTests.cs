@@ -24,7 +24,6 @@ namespace VIPOrders.Tests
         /// <summary>The new-order button, then the share, as the user begins each order.</summary>
         static void NewOrder(frmMain main)
         {
-            // search() recalculates the prices on a thread of its own: let it end before the share changes.
             Get<Button>(main, "btnSearch").PerformClick();
             Ui.Settle();
             Get<ComboBox>(main, "cboSymbel").SelectedValue = "QNBK";
@@ -140,6 +139,9 @@ namespace VIPOrders.Tests
                 ui.Server.Stop();
                 Send(ui, main, false, 150, 10);
                 Assert.Contains(ui.Config.OutLangData("ConnectionLost"), ui.Messages);
+                // Nothing was sent: the order stays on screen to be sent again.
+                Assert.True(Get<GroupBox>(main, "pnlColored").Enabled);
+                Assert.Equal(10, Get<NumericUpDown>(main, "cboSharesAmount").Value);
             }
         }
 
@@ -175,6 +177,25 @@ namespace VIPOrders.Tests
                 Select(list, open);
                 Get<MenuItem>(main, "menuItem22").PerformClick();
                 Assert.Equal(ui.Config.OutLangData("MSG1"), ui.Messages.Last());
+
+                // An order priced 1,000 or more, listed anew when its customer is chosen again.
+                Send(ui, main, true, 139, 10);
+                ui.Server.Orders[2].Price = 1400;
+                Get<ComboBox>(main, "cboNinNum").SelectedIndex = 1;
+                NewOrder(main);
+                Get<ComboBox>(main, "cboNinNum").SelectedIndex = 0;
+                NewOrder(main);
+                Select(list, list.Items.Cast<ListViewItem>().First(i => i.SubItems["Sl_No"].Text == "3").Index);
+                Get<MenuItem>(main, "menuItem22").PerformClick();
+                Assert.Equal("3", Ui.Get<string>(main, "_SERIAL_NUMBER"));
+                Assert.Equal(1400, Get<NumericUpDown>(main, "cboPrice").Value);
+
+                // A lost server leaves the amendment on screen.
+                Get<NumericUpDown>(main, "cboPrice").Value = 139;
+                ui.Server.Stop();
+                Get<Button>(main, "btnSend").PerformClick();
+                Assert.Equal(ui.Config.OutLangData("ConnectionLost"), ui.Messages.Last());
+                Assert.Equal("3", Ui.Get<string>(main, "_SERIAL_NUMBER"));
             }
         }
 
@@ -227,6 +248,35 @@ namespace VIPOrders.Tests
                 Get<MenuItem>(main, "menuItem23").PerformClick();
                 Assert.Equal(2, listed);
                 Assert.All(ui.Server.Orders, o => Assert.Equal("CAN", o.Status));
+            }
+        }
+
+        [Fact]
+        public void CancellingInEnglishWithSeveralCustomersPicked_AsksFirst_AndALostServerLeavesItOnScreen()
+        {
+            using (Ui ui = new Ui())
+            {
+                frmMain main = Start(ui);
+                Get<MenuItem>(main, "menuItem39").PerformClick();
+                NewOrder(main);
+                Send(ui, main, true, 140, 10);
+                Refresh(main);
+                ui.OnDialog<frmMultyNins>(form => { form.lstNins.SetItemChecked(0, true); form.lstNins.SetItemChecked(1, true); form.btnOK.PerformClick(); });
+                Get<Button>(main, "btnMultyOrder").PerformClick();
+                Ui.Settle();
+                Select(Orders(main), 0);
+                ui.Answer = DialogResult.No;
+                int before = ui.Messages.Count;
+                Get<Button>(main, "btnCancelOrder").PerformClick();
+                Assert.Equal(before + 1, ui.Messages.Count);
+                Assert.StartsWith("Order type: Cancel order", ui.Messages.Last());
+                Assert.Equal("OPEN", ui.Server.Orders[0].Status);
+
+                ui.Server.Stop();
+                ui.Answer = DialogResult.Yes;
+                Get<Button>(main, "btnCancelOrder").PerformClick();
+                Assert.Equal(ui.Config.OutLangData("ConnectionLost"), ui.Messages.Last());
+                Assert.Equal("1", Ui.Get<string>(main, "_SERIAL_NUMBER"));
             }
         }
 

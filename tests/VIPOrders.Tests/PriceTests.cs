@@ -117,6 +117,10 @@ namespace VIPOrders.Tests
                 Ui.Get<NumericUpDown>(main, "cboPrice").Value = 170;
                 Ui.Call(main, "cboPrice_Leave_1", null, null);
                 Assert.Equal(new[] { ui.Config.OutLangData("MSG26") }, ui.Messages);
+                // An upper limit shown as "no limit" is not compared.
+                Ui.Get<Label>(main, "lblLimitUp").Text = ui.Config.OutLangData("NoLimit");
+                Ui.Call(main, "cboPrice_Leave_1", null, null);
+                Assert.Single(ui.Messages);
             }
         }
 

@@ -52,7 +52,7 @@ namespace VIPOrders.Tests
         public void Dispose()
         {
             timer.Stop();
-            // frmMain_Load starts setLanguage on a thread of its own: let it end before the forms go.
+            // Let the forms' timers and queued messages run before the forms go.
             System.Threading.Thread.Sleep(300);
             Application.DoEvents();
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Dispose();
@@ -151,7 +151,7 @@ namespace VIPOrders.Tests
             return form.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
         }
 
-        /// <summary>Lets the threads the form starts (setLanguage, price calculation) end and their work show.</summary>
+        /// <summary>Lets the form's timers and queued messages run and their work show.</summary>
         public static void Settle()
         {
             for (int i = 0; i < 5; i++)

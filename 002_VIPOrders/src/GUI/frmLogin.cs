@@ -337,9 +337,10 @@ namespace VIPOrders.GUI
 					else
 					{
 						// Any result other than "0" or "-1" is expected to be "description;code"
-						// as built in funLoginStatus. Code 3 is a version mismatch and ends the
-						// application immediately, regardless of the attempt count.
-						string[] toArray = strResult.Split(';');
+						// as built in funLoginStatus; a result without a code takes the generic
+						// branch. Code 3 is a version mismatch and ends the application
+						// immediately, regardless of the attempt count.
+						string[] toArray = (strResult + ";").Split(';');
 						if ((toArray[1] == "3"))
 						{
 							if ((config.CurrentLanguage == 2))
@@ -397,12 +398,13 @@ namespace VIPOrders.GUI
 			// When the key is missing it is created with LoginAs "0" and the stored IP, and "0" is
 			// returned without writing the current selection. A non-empty strValue stores
 			// cboTypes.SelectedIndex; the argument's text itself is never written.
-			RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Group\\VIPOrders");
+			RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Group\\VIPOrders", true);
 			if (key == null)
 			{
 				key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Group\\VIPOrders");
 				key.SetValue("LoginAs", "0");
 				key.SetValue("IP", config.strURLOrder);
+				key.Close();
 			}
 			else
 			{
@@ -680,9 +682,7 @@ namespace VIPOrders.GUI
 						}
 						else
 						{
-							// This message has no ';', so Login() reading toArray[1] throws
-							// IndexOutOfRange, and its empty catch swallows it without counting
-							// toward the retry handling shown to the user.
+							// This message has no ';', so Login() shows it as a generic error.
 							throw new Exception(config.OutLangData("ErrorLogin"));
 						}
 					}
@@ -944,6 +944,7 @@ namespace VIPOrders.GUI
 		{
 			proxyConfiguration proxyConfigForm = new proxyConfiguration();
 			proxyConfigForm.ShowDialog();
+			proxyConfigForm.Dispose();
 		}
 
 	}
