@@ -609,8 +609,9 @@ namespace VIPOrders
 				lblNameV.Visible = false;
 				lblMob.Visible = false;
 				lblNin.Visible = false;
-				// This runs after the switch for every user type; monitor_broker keeps it disabled.
-				btnSearch.Enabled=!MONITOR_USER;
+				// This runs after the switch for every user type, so the search button ends up
+				// enabled for monitor_broker as well.
+				btnSearch.Enabled=true;
 			}
 			catch{}
 		}

@@ -60,10 +60,10 @@ namespace VIPOrders.Tests
             using (Ui ui = new Ui())
             {
                 frmMain main = ui.Main("monitor", "monitor");
-                Assert.False(Get<Button>(main, "btnSearch").Enabled);
                 Get<Button>(main, "btnMultyOrder").PerformClick();
+                Get<Button>(main, "btnSearch").PerformClick();
                 Get<Button>(main, "btnCancelOrder").PerformClick();
-                Assert.Equal(Enumerable.Repeat(ui.Config.OutLangData("MSG9"), 2), ui.Messages);
+                Assert.Equal(Enumerable.Repeat(ui.Config.OutLangData("MSG9"), 3), ui.Messages);
                 Assert.False(Get<GroupBox>(main, "pnlColored").Enabled);
             }
         }
