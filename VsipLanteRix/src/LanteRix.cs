@@ -248,8 +248,8 @@ namespace Vsip.LanteRix
 		{
 			string strOutput;
 			IVsResourceManager rm = ( IVsResourceManager )GetGlobalService( typeof( SVsResourceManager ) );
-			Guid pkg2 = typeof( LanteRix ).GUID;
-			ErrorHandler.ThrowOnFailure( rm.LoadResourceString(	ref pkg2,		// Referencing-DLL PackageGUID.
+			Guid packageGuid = typeof( LanteRix ).GUID;
+			ErrorHandler.ThrowOnFailure( rm.LoadResourceString(	ref packageGuid,		// Referencing-DLL PackageGUID.
 				- 1,													// Indicates that current-culture (i.e. "CultureInfo.CurrentUICulture") should be used.
 				resourceName,											// Desired resource within this PackageGUID.
 				out strOutput ) );
@@ -332,7 +332,6 @@ namespace Vsip.LanteRix
 		private void OnToolboxInitialized(object sender, System.EventArgs e)
 		{ 
 			IToolboxService ts = GetService(typeof(IToolboxService)) as IToolboxService;
-			IVsToolbox tx = GetService(typeof(IVsToolbox)) as IVsToolbox;
 			// Refreshing first makes the tab's current contents visible before duplicates are
 			// searched.
 			ts.Refresh();
@@ -383,21 +382,21 @@ namespace Vsip.LanteRix
 		{
 			// Zero means no splash bitmap; the method still reports success.
 			pIdBmp = 0; // "0" indicates no bmp to display for splashscreen
-			return 0; // No bitmap
+			return VSConstants.S_OK; // No bitmap
 		}
 
 		public int IdIcoLogoForAboutbox( out uint pIdIco )
 		{
 			// This must match IconResourceID in the registration attribute above.
 			pIdIco = 400; // an .ico resource identifier in the package dll
-			return 0;
+			return VSConstants.S_OK;
 		}
 
 		public int OfficialName(out string pbstrName)
 		{
 			// The About box shows productDetails as the official name, not productOfficialName.
 			pbstrName = productDetails;
-			return 0; // used for help->about product details
+			return VSConstants.S_OK; // used for help->about product details
 		}
 
 		public int ProductDetails(out string pbstrProductDetails)
@@ -412,7 +411,7 @@ namespace Vsip.LanteRix
 			{
 				pbstrProductDetails = productDetails;
 			}
-			return 0; // used for help->about product details
+			return VSConstants.S_OK; // used for help->about product details
 		}
 
 		public int ProductID(out string pbstrPID)
@@ -420,7 +419,7 @@ namespace Vsip.LanteRix
 			// The registry version doubles as the product ID; it is empty when the registry holds
 			// no Version.
 			pbstrPID = productVersion;
-			return 0; // used for help->about ProductID
+			return VSConstants.S_OK; // used for help->about ProductID
 		}
 	}
 }
