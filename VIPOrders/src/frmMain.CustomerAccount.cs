@@ -38,7 +38,7 @@ namespace VIPOrders
 
 
 				//DISPLAY THE CONFIRM MESSAGEBOX NOW
-				if(this.config.CurrentLanguage == 2)
+				if(this.config.CurrentLanguage == (int)LanguageId.English)
 				{
 					if(MessageBox.Show(strOrderType,config.OutLangData("MSG14"), MessageBoxButtons.YesNo, MessageBoxIcon.Question,MessageBoxDefaultButton.Button1 ) == DialogResult.No)
 					{
@@ -139,7 +139,7 @@ namespace VIPOrders
 				// the outer catch ends the refresh.
 				xmldoc += "<UserType>"+ config.g_loginResponse.Tables["LogResponse"].Rows[0]["InvestorType"].ToString() +"</UserType>";
 				xmldoc += "<Lang>" ;
-				if(this.config.CurrentLanguage == 2)
+				if(this.config.CurrentLanguage == (int)LanguageId.English)
 				{
 					xmldoc += this.config.LNG_ENGLISH;
 				}
@@ -215,7 +215,7 @@ namespace VIPOrders
 				xmldoc += "<UserId>" + config.strLoginID + "</UserId>";
 				xmldoc += "<UserType>"+ config.g_loginResponse.Tables["LogResponse"].Rows[0]["InvestorType"].ToString() +"</UserType>";
 				xmldoc += "<Lang>" ;
-				if(this.config.CurrentLanguage == 2)
+				if(this.config.CurrentLanguage == (int)LanguageId.English)
 				{
 					xmldoc += this.config.LNG_ENGLISH;
 				}
@@ -630,7 +630,7 @@ namespace VIPOrders
 						cboNinNum.DisplayMember = "NIN";	
 						cboNinNum.ValueMember = "NIN";
 						cboName.DataSource = config.g_loginResponse.Tables["Accounts"];
-						if (config.CurrentLanguage == 2)
+						if (config.CurrentLanguage == (int)LanguageId.English)
 						{
 							// English shows the English name column, and any other language shows
 							// the native one.

@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.OleDb;
 using System.Drawing;
 using System.Windows.Forms;
+using VIPOrders.Common;
 
 using System.Data.SqlClient;
 
@@ -961,7 +962,7 @@ namespace VIPOrders
 
         private void pictureBox1_Click(object sender, EventArgs e)
         {
-            if (config.CurrentLanguage == 2)
+            if (config.CurrentLanguage == (int)LanguageId.English)
                 System.Diagnostics.Process.Start("http://www.brokerage.example/default_En.aspx");
             else
                 System.Diagnostics.Process.Start("http://www.brokerage.example/default.aspx");

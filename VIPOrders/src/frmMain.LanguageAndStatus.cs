@@ -255,7 +255,7 @@ namespace VIPOrders
 				this.RightToLeft = RightToLeft.No;
 				menuItem39.Checked = true;
 				menuItem38.Checked = false;
-				config.CurrentLanguage = 2;
+				config.CurrentLanguage = (int)LanguageId.English;
 				string tmpSelectedSymbolName = "";
 				// SelectedValue is read only when an item is selected, because with no selection
 				// it is null and ToString would throw.
@@ -319,7 +319,7 @@ namespace VIPOrders
 				this.RightToLeft = RightToLeft.Yes;
 				menuItem39.Checked = false;
 				menuItem38.Checked = true;
-				config.CurrentLanguage = 1;
+				config.CurrentLanguage = (int)LanguageId.Arabic;
 				string tmpSelectedSymbolName = "";
 				if(cboSymbel.SelectedIndex > -1)
 				{
@@ -431,7 +431,7 @@ namespace VIPOrders
 				r = config.g_loginRequest.Tables["LoginNoPass"].NewRow();
 				r["UserName"] = cboNinNum.Text.Trim();
 
-				if(config.CurrentLanguage==2)
+				if(config.CurrentLanguage == (int)LanguageId.English)
 					r["Lang"]=config.LNG_ENGLISH;
 				else
 					r["Lang"]=config.LNG_ARABIC;

@@ -447,10 +447,10 @@ namespace VIPOrders
                     msg += config.OutLangData("TotalAmount") + " : " + lblTotalPriceV.Text + "\n\n";
 
                     msg += config.OutLangData("MSG14");
-                    // The confirmation box is shown only for a single client. Language 2 uses
+                    // The confirmation box is shown only for a single client. English uses
                     // default alignment and every other language uses RightAlign. Answering No
                     // leaves the form untouched.
-                    if (config.CurrentLanguage == 2)
+                    if (config.CurrentLanguage == (int)LanguageId.English)
                     {
                         if (config.strXMLSelectedNin == "")
                         {
@@ -802,7 +802,7 @@ namespace VIPOrders
                     msg += config.OutLangData("MSG14");
                     // The confirmation box is always shown here, using the MSG15 title, even when
                     // a multi-client selection is active.
-                    if (config.CurrentLanguage == 2)
+                    if (config.CurrentLanguage == (int)LanguageId.English)
                     {
                         if (MessageBox.Show(msg, config.OutLangData("MSG15"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
                         {

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Data;
+using VIPOrders.Common;
 using VIPOrders.BAL;
 
 
@@ -174,7 +175,7 @@ namespace VIPOrders
                         DataRow[] drCounpnyArr = config.g_Companies.Tables["Companies"].Select("CompCode='" + strCompanyCode.Replace("'", "''") + "'");
                         if (drCounpnyArr.Length == 1)
                         {
-                            if (config.CurrentLanguage == 2)//Eng
+                            if (config.CurrentLanguage == (int)LanguageId.English)//Eng
                                 shortCode = drCounpnyArr[0]["CompCode"].ToString();
                             else
                                 shortCode = drCounpnyArr[0]["CMPArabCode"].ToString();
@@ -221,7 +222,7 @@ namespace VIPOrders
                             decimal strTmpBid = decimal.Parse(strBPric == "" ? "0" : strBPric);
                             if (strTmpBid < 0)
                             {
-                                if (config.CurrentLanguage == 2)
+                                if (config.CurrentLanguage == (int)LanguageId.English)
                                 {//eng
                                     objNinItem.SubItems.Add("MP");
                                 }
@@ -236,7 +237,7 @@ namespace VIPOrders
                             }
                             if (strTmpAsk < 0)
                             {
-                                if (config.CurrentLanguage == 2)
+                                if (config.CurrentLanguage == (int)LanguageId.English)
                                 {//eng
                                     objNinItem.SubItems.Add("MP");
                                 }
@@ -316,7 +317,7 @@ namespace VIPOrders
                             string strAsk = decimal.Parse(strAskPric == "" ? "0" : strAskPric).ToString();
                             if (strAsk.IndexOf("-") >= 0)
                             {
-                                if (config.CurrentLanguage == 2)
+                                if (config.CurrentLanguage == (int)LanguageId.English)
                                 {//eng
                                     strAsk = "MP";
                                 }
@@ -344,7 +345,7 @@ namespace VIPOrders
                             string strBic = decimal.Parse(strBPric == "" ? "0" : strBPric).ToString();
                             if (strBic.IndexOf("-") >= 0)
                             {
-                                if (config.CurrentLanguage == 2)
+                                if (config.CurrentLanguage == (int)LanguageId.English)
                                 {//eng
                                     strBic = "MP";
                                 }
@@ -459,7 +460,7 @@ namespace VIPOrders
                                 // for it in the average so the sum is not pulled down.
                                 if (strPrice.IndexOf("-") >= 0)
                                 {
-                                    if (config.CurrentLanguage == 2)
+                                    if (config.CurrentLanguage == (int)LanguageId.English)
                                     {//eng
                                         strPrice = "MP";
                                     }
@@ -515,7 +516,7 @@ namespace VIPOrders
                                 string strPriceCalc = config.g_Companies.Tables["MarketPriceSell"].Rows[ind]["Price"].ToString();
                                 if (strPrice.IndexOf("-") >= 0)
                                 {
-                                    if (config.CurrentLanguage == 2)
+                                    if (config.CurrentLanguage == (int)LanguageId.English)
                                     {//eng
                                         strPrice = "MP";
                                     }
@@ -567,7 +568,7 @@ namespace VIPOrders
                                 string strPriceCalc = config.g_Companies.Tables["MarketOrderBuy"].Rows[ind]["Price"].ToString();
                                 if (strPrice.IndexOf("-") >= 0)
                                 {
-                                    if (config.CurrentLanguage == 2)
+                                    if (config.CurrentLanguage == (int)LanguageId.English)
                                     {//eng
                                         strPrice = "MP";
                                     }
@@ -609,7 +610,7 @@ namespace VIPOrders
                                 // instead of a number.
                                 if (tmpAvg.IndexOf("-") >= 0)
                                 {
-                                    if (config.CurrentLanguage == 2)
+                                    if (config.CurrentLanguage == (int)LanguageId.English)
                                     {//eng
                                         objOrderBuyItem2.SubItems.Add("MP");
                                     }
@@ -644,7 +645,7 @@ namespace VIPOrders
                                 string strPriceCalc = config.g_Companies.Tables["MarketOrderSell1"].Rows[ind]["Price"].ToString();
                                 if (strPrice.IndexOf("-") >= 0)
                                 {
-                                    if (config.CurrentLanguage == 2)
+                                    if (config.CurrentLanguage == (int)LanguageId.English)
                                     {//eng
                                         strPrice = "MP";
                                     }
@@ -886,7 +887,7 @@ namespace VIPOrders
                 cboSymbel.DisplayMember = "CompCode";
 
                 cboShare.DataSource = config.g_Companies.Tables["Companies"];
-                if (config.CurrentLanguage == 2)
+                if (config.CurrentLanguage == (int)LanguageId.English)
                 {
                     //English
                     cboShare.DisplayMember = "CMPEngName";

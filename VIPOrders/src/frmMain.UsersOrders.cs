@@ -7,6 +7,7 @@ using System.Resources;
 using System.Globalization;
 using System.Timers;
 
+using VIPOrders.Common;
 using VIPOrders.XML;
 using VIPOrders.GUI;
 using VIPOrders.BAL;
@@ -178,9 +179,9 @@ namespace VIPOrders
                         lst.SubItems["Type"].Text = rows[0]["OrdType"].ToString();
                         lst.SubItems["OrderValidity"].Text = rows[0]["OrderValidity"].ToString();
 
-                        // Symbol shows CmpCode when CurrentLanguage is 2 and ArbCode otherwise.
+                        // Symbol shows CmpCode in English and ArbCode otherwise.
                         // funSelectOrder matches on the same rule, so keep the two in step.
-                        if (config.CurrentLanguage == 2)
+                        if (config.CurrentLanguage == (int)LanguageId.English)
                             lst.SubItems["Symbol"].Text = rows[0]["CmpCode"].ToString();
                         else
                             lst.SubItems["Symbol"].Text = rows[0]["ArbCode"].ToString();
@@ -244,7 +245,7 @@ namespace VIPOrders
                     lstItem.SubItems[lstItem.SubItems.Count - 1].Name = "Price";
                     lstItem.SubItems.Add(dr["ShrsNo"].ToString());
                     lstItem.SubItems[lstItem.SubItems.Count - 1].Name = "ShrsNo";
-                    if (config.CurrentLanguage == 2)
+                    if (config.CurrentLanguage == (int)LanguageId.English)
                         lstItem.SubItems.Add(dr["CmpCode"].ToString());
                     else
                         lstItem.SubItems.Add(dr["ArbCode"].ToString());
@@ -355,7 +356,7 @@ namespace VIPOrders
                 if (config.g_Companies.Tables["Companies"].Rows.Count > 0)
                 {
                     cboSymbel.SelectedValue= config.g_Companies.Tables["Companies"].DefaultView[intIndex].Row["CompCode"].ToString();
-                    if (config.CurrentLanguage == 2)
+                    if (config.CurrentLanguage == (int)LanguageId.English)
                     {
                         cboShare.Text = config.g_Companies.Tables["Companies"].DefaultView[intIndex].Row["CMPEngName"].ToString();
                         cboShare.SelectedText = cboShare.Text;
@@ -452,13 +453,13 @@ namespace VIPOrders
                     string strShare = lstOrd.Items[intIndex].SubItems["Symbol"].Text;
                     bool blnSelected = false;
 
-                    // Matches the list's Symbol against column 0 of cboShare in language 2 and
+                    // Matches the list's Symbol against column 0 of cboShare in English and
                     // column 1 otherwise, the same language test used to fill Symbol. The same
                     // index is set on cboSymbel, so both combos must list companies in the same
                     // order. If nothing matches, cboShare stays cleared.
                     for (int i = 0; i < cboShare.Items.Count && !blnSelected; i++)
                     {
-                        string strCompCode = ((DataRowView)cboShare.Items[i]).Row.ItemArray[(config.CurrentLanguage == 2 ? 0 : 1)].ToString();
+                        string strCompCode = ((DataRowView)cboShare.Items[i]).Row.ItemArray[(config.CurrentLanguage == (int)LanguageId.English ? 0 : 1)].ToString();
                         if (strCompCode == strShare)
                         {
                             cboShare.SelectedIndex = i;
@@ -468,7 +469,7 @@ namespace VIPOrders
                     }
 
 
-                    if (config.CurrentLanguage == 2)
+                    if (config.CurrentLanguage == (int)LanguageId.English)
                         cboSymbel.Text = cboShare.SelectedValue.ToString();
 
                     fillLables(cboSymbel.Text);

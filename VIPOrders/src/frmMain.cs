@@ -26,8 +26,8 @@ namespace VIPOrders
                 config.ordersSLNO = new List<string>();
 
 
-                // Language 2 lays out left to right. Every other value lays out right to left.
-                if (config.CurrentLanguage == 2)
+                // English lays out left to right. Every other value lays out right to left.
+                if (config.CurrentLanguage == (int)LanguageId.English)
                 {
                     this.RightToLeft = System.Windows.Forms.RightToLeft.No;
                 }
@@ -44,7 +44,7 @@ namespace VIPOrders
                 dtpExpirationDate.Value = ServerDate;
                 // An expiry date can be no earlier than the day after the server date.
                 dtpExpirationDate.MinDate = ServerDate.AddDays(1);
-                // A negative language value hides the language menu. Language 1 checks menuItem38,
+                // A negative language value hides the language menu. Arabic checks menuItem38,
                 // and any other value checks menuItem39.
                 if (config.CurrentLanguage < 0)
                 {
@@ -52,7 +52,7 @@ namespace VIPOrders
                 }
                 else
                 {
-                    if (config.CurrentLanguage == 1)
+                    if (config.CurrentLanguage == (int)LanguageId.Arabic)
                     {
                         menuItem38.Checked = true;
                     }
@@ -184,7 +184,7 @@ namespace VIPOrders
             if (TradeURL == null || TradeURL.Trim() == "")
             { TradeURL = "http://www.quotes.example"; }
 
-            if (config.CurrentLanguage == 2)
+            if (config.CurrentLanguage == (int)LanguageId.English)
             {
                 System.Diagnostics.Process.Start(TradeURL + "en");
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using VIPOrders.Common;
 namespace VIPOrders.GUI
 {
     /// <summary>
@@ -103,8 +104,8 @@ namespace VIPOrders.GUI
                 this.Text = TempConfig.OutLangData("FundInfo_FormTitle");
 
                 System.Windows.Forms.RightToLeft FormLang;
-                // Only language 1 is laid out right to left.
-                if (TempConfig.CurrentLanguage == 1)
+                // Only Arabic is laid out right to left.
+                if (TempConfig.CurrentLanguage == (int)LanguageId.Arabic)
                 {
                     FormLang = System.Windows.Forms.RightToLeft.Yes;
                 }

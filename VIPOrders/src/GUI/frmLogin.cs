@@ -343,7 +343,7 @@ namespace VIPOrders.GUI
 						string[] toArray = (strResult + ";").Split(';');
 						if ((toArray[1] == "3"))
 						{
-							if ((config.CurrentLanguage == 2))
+							if ((config.CurrentLanguage == (int)LanguageId.English))
 							{
 								MessageBox.Show(config.OutLangData("ERROR_VERSION_NUMBER") + "\n\n" + config.OutLangData("WEB_SITE"), config.OutLangData("WRONG_VERSION"), MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
 							}
@@ -510,7 +510,7 @@ namespace VIPOrders.GUI
 		public void loadSystemParameters(string strSearchBy, string paramCode, string rangeFrom, string rangeTo, string strNIN, string strVersion, string lstLogin)
 		{
 			string strLNG = "";
-			if ((config.CurrentLanguage == 2))
+			if ((config.CurrentLanguage == (int)LanguageId.English))
 			{
 				strLNG = config.LNG_ENGLISH;
 			}
@@ -625,7 +625,7 @@ namespace VIPOrders.GUI
 				loginParams = config.g_loginRequest.Tables["Login"].NewRow();
 				loginParams["UserName"] = txtUserName.Text.Trim();
 				loginParams["Password"] = txtPassword.Text.Trim();
-				if ((config.CurrentLanguage == 2))
+				if ((config.CurrentLanguage == (int)LanguageId.English))
 				{
 					loginParams["Lang"] = config.LNG_ENGLISH;
 				}
@@ -735,7 +735,7 @@ namespace VIPOrders.GUI
 				DataRow loginParams;
 				loginParams = config.g_loginRequest.Tables["LoginNoPass"].NewRow();
 				loginParams["UserName"] = txtUserName.Text.Trim();
-				if ((config.CurrentLanguage == 2))
+				if ((config.CurrentLanguage == (int)LanguageId.English))
 				{
 					loginParams["Lang"] = config.LNG_ENGLISH;
 				}
@@ -891,11 +891,11 @@ namespace VIPOrders.GUI
 				{
 					if ((cboLanguages.SelectedIndex == 0))
 					{
-						config.CurrentLanguage = 1;
+						config.CurrentLanguage = (int)LanguageId.Arabic;
 					}
 					else
 					{
-						config.CurrentLanguage = 2;
+						config.CurrentLanguage = (int)LanguageId.English;
 					}
 					setLanguage();
 				}
