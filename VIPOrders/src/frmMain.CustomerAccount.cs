@@ -403,9 +403,9 @@ namespace VIPOrders
 
 				if (showForm == "true")
 				{
-					VIPOrders.GUI.frmMultyNins testForm = new VIPOrders.GUI.frmMultyNins(config);
-					testForm.ShowDialog();
-					testForm.Dispose();
+					VIPOrders.GUI.frmMultyNins ninsForm = new VIPOrders.GUI.frmMultyNins(config);
+					ninsForm.ShowDialog();
+					ninsForm.Dispose();
 					
 
 				}

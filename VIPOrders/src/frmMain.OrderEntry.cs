@@ -111,11 +111,11 @@ namespace VIPOrders
                 }
                 else
                 {
-                    decimal intCurrentPrice = decimal.Parse("0");
+                    decimal intCurrentPrice = 0;
 
                     // This assumes the rows of lstSharesInfo are in the same order as favList. The
                     // position of the code in favList is used directly as the row index.
-                    int intIndex = int.Parse(favList.IndexOf(strCompanyCode).ToString());
+                    int intIndex = favList.IndexOf(strCompanyCode);
 
                     // Check the trade status first
                     if (currentMarketStatus == "602")

@@ -157,7 +157,7 @@ namespace VIPOrders
                     {
                         //Update Status
                         //Status
-                        ListViewItem existing_order = (ListViewItem) lstOrders.Items[order_index] as ListViewItem;
+                        ListViewItem existing_order = lstOrders.Items[order_index];
 
                         // int.Parse needs a whole number in RemShrs. Anything else throws and ends
                         // the refresh in the catch at the bottom, with the list partly updated.

@@ -362,24 +362,24 @@ namespace VIPOrders
                             {
                                 lstSharesInfo.Items[foundInd].SubItems[6].BackColor = cbColor;
                             }
-                            if (lstSharesInfo.Items[foundInd].SubItems[1].Text != strToVol)
+                            if (lstSharesInfo.Items[foundInd].SubItems[favTotalVolumeIndex].Text != strToVol)
                             {
-                                lstSharesInfo.Items[foundInd].SubItems[1].Text = strToVol;
+                                lstSharesInfo.Items[foundInd].SubItems[favTotalVolumeIndex].Text = strToVol;
                             }
                             else
                             {
-                                lstSharesInfo.Items[foundInd].SubItems[1].BackColor = cbColor;
+                                lstSharesInfo.Items[foundInd].SubItems[favTotalVolumeIndex].BackColor = cbColor;
                             }
-                            lstSharesInfo.Items[foundInd].SubItems[3].Text = strClosPic;
+                            lstSharesInfo.Items[foundInd].SubItems[favClosePriceIndex].Text = strClosPic;
 
                             // As in the new-row branch, an empty last trade is shown as "0".
-                            if (lstSharesInfo.Items[foundInd].SubItems[2].Text != decimal.Parse(strLTrd == "" ? "0" : strLTrd).ToString())
+                            if (lstSharesInfo.Items[foundInd].SubItems[favLastPriceIndex].Text != decimal.Parse(strLTrd == "" ? "0" : strLTrd).ToString())
                             {
-                                lstSharesInfo.Items[foundInd].SubItems[2].Text = decimal.Parse(strLTrd == "" ? "0" : strLTrd).ToString();
+                                lstSharesInfo.Items[foundInd].SubItems[favLastPriceIndex].Text = decimal.Parse(strLTrd == "" ? "0" : strLTrd).ToString();
                             }
                             else
                             {
-                                lstSharesInfo.Items[foundInd].SubItems[2].BackColor = cbColor;
+                                lstSharesInfo.Items[foundInd].SubItems[favLastPriceIndex].BackColor = cbColor;
                             }
 
 
@@ -803,10 +803,10 @@ namespace VIPOrders
                                     // Shares affordable = (balance + share credit - risk fees -
                                     // commission) / order price, floored. For example (20,000 -
                                     // 500 - 30) / 9.5 = 2049.47, shown as 2,049.
-                                    double shareCount001 = (TotalBal - riskFees - SHRSMinComm) / (orderPrice);
+                                    double shareCount = (TotalBal - riskFees - SHRSMinComm) / (orderPrice);
                                     // The "###,###" format prints an empty string for zero, so a
                                     // count below one share shows blank.
-                                    lblSharesNo.Text = Math.Floor(shareCount001).ToString("###,###");
+                                    lblSharesNo.Text = Math.Floor(shareCount).ToString("###,###");
                                 }
                                 else
                                 {

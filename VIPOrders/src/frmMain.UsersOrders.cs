@@ -25,7 +25,7 @@ namespace VIPOrders
         /// </summary>
         private void funFillSecondOrdersDgd()
         {
-            VIPOrders.XML.XMLOrders _Ob = new XML.XMLOrders();
+            VIPOrders.XML.XMLOrders userOrders = new XML.XMLOrders();
             ArrayList ar = new ArrayList();
             try
             {
@@ -68,7 +68,7 @@ namespace VIPOrders
 
                 // Orders are read from element 1 of the result. If the fetch above failed, ar is
                 // still empty, this throws, and the outer handler shows the stack trace.
-                _Ob = (VIPOrders.XML.XMLOrders)ar[1];
+                userOrders = (VIPOrders.XML.XMLOrders)ar[1];
 
                 lstOrdersByUser.BeginUpdate();
                 foreach (ListViewItem lst in lstOrdersByUser.Items)
@@ -76,7 +76,7 @@ namespace VIPOrders
                     string _slno = lst.SubItems["Sl_No"].Text;
                     // The Sl_No text is put straight into the filter expression, so it must be a
                     // valid literal for the SL_NO column. An empty cell makes Select throw.
-                    DataRow[] rows = _Ob.Tables["Orders"].Select("SL_NO=" + _slno);
+                    DataRow[] rows = userOrders.Tables["Orders"].Select("SL_NO=" + _slno);
                     if (rows.Length == 0)
                     {
                         lstOrdersByUser.Items.Remove(lst);
@@ -145,30 +145,30 @@ namespace VIPOrders
                         // FixType 1 to 4 maps to the market, limit, stop-loss and stop-limit
                         // labels. An empty FixType falls back to the MarketPrice flag, then to
                         // limit. Any other non-empty code leaves the description empty.
-                        string _ft = rows[0]["FixType"].ToString();
-                        string _fd = "";
-                        if (_ft != null && _ft != "")
+                        string fixType = rows[0]["FixType"].ToString();
+                        string fixTypeDesc = "";
+                        if (fixType != null && fixType != "")
                         {
-                            if (_ft == "1")
-                                _fd = config.OutLangData("CBOMarketOrder");
-                            else if (_ft == "2")
-                                _fd = config.OutLangData("CBOLimitOrder");
-                            else if (_ft == "3")
-                                _fd = config.OutLangData("CBOStopLossOrder");
-                            else if (_ft == "4")
-                                _fd = config.OutLangData("CBOStopLimitOrder");
+                            if (fixType == "1")
+                                fixTypeDesc = config.OutLangData("CBOMarketOrder");
+                            else if (fixType == "2")
+                                fixTypeDesc = config.OutLangData("CBOLimitOrder");
+                            else if (fixType == "3")
+                                fixTypeDesc = config.OutLangData("CBOStopLossOrder");
+                            else if (fixType == "4")
+                                fixTypeDesc = config.OutLangData("CBOStopLimitOrder");
                         }
                         else if (rows[0]["MarketPrice"].ToString().ToUpper() == "Y")
                         {
-                            _fd = config.OutLangData("CBOMarketOrder");
+                            fixTypeDesc = config.OutLangData("CBOMarketOrder");
                         }
                         else
                         {
-                            _fd = config.OutLangData("CBOLimitOrder");
+                            fixTypeDesc = config.OutLangData("CBOLimitOrder");
                         }
 
-                        if (lst.SubItems["FixTypeDesc"].Text != _fd)
-                            lst.SubItems["FixTypeDesc"].Text = _fd;
+                        if (lst.SubItems["FixTypeDesc"].Text != fixTypeDesc)
+                            lst.SubItems["FixTypeDesc"].Text = fixTypeDesc;
 
                         if (lst.SubItems["StopPrice"].Text != rows[0]["StopPrice"].ToString())
                             lst.SubItems["StopPrice"].Text = rows[0]["StopPrice"].ToString();
@@ -199,7 +199,7 @@ namespace VIPOrders
                         // Matched rows are deleted from the table here, so the append loop below
                         // sees only orders that are not yet in the list. Matching must therefore
                         // run before appending, or every order would be added twice.
-                        _Ob.Tables["Orders"].Rows.Remove(rows[0]);
+                        userOrders.Tables["Orders"].Rows.Remove(rows[0]);
 
                     }
                 }
@@ -207,9 +207,9 @@ namespace VIPOrders
                 lstOrders.EndUpdate();
                 lstOrdersByUser.BeginUpdate();
 
-                for (short i = 0; i < _Ob.Tables["Orders"].Rows.Count; i++)
+                for (short i = 0; i < userOrders.Tables["Orders"].Rows.Count; i++)
                 {
-                    DataRow dr = _Ob.Tables["Orders"].Rows[i];
+                    DataRow dr = userOrders.Tables["Orders"].Rows[i];
                     // Each sub-item is named right after it is added, because cells are looked up
                     // by Name (SubItems["RemShares"] and so on). The first cell is the item text
                     // itself. FunCancelOrder indexes cells by column position, so the add order
@@ -260,29 +260,29 @@ namespace VIPOrders
                     lstItem.SubItems[lstItem.SubItems.Count - 1].Name = "OrdName";
                     lstItem.SubItems.Add(dr["FixType"].ToString());
                     lstItem.SubItems[lstItem.SubItems.Count - 1].Name = "FixType";
-                    string _ft = dr["FixType"].ToString();
-                    string _fd = "";
-                    if (_ft != null && _ft != "")
+                    string fixType = dr["FixType"].ToString();
+                    string fixTypeDesc = "";
+                    if (fixType != null && fixType != "")
                     {
-                        if (_ft == "1")
-                            _fd = config.OutLangData("CBOMarketOrder");
-                        else if (_ft == "2")
-                            _fd = config.OutLangData("CBOLimitOrder");
-                        else if (_ft == "3")
-                            _fd = config.OutLangData("CBOStopLossOrder");
-                        else if (_ft == "4")
-                            _fd = config.OutLangData("CBOStopLimitOrder");
+                        if (fixType == "1")
+                            fixTypeDesc = config.OutLangData("CBOMarketOrder");
+                        else if (fixType == "2")
+                            fixTypeDesc = config.OutLangData("CBOLimitOrder");
+                        else if (fixType == "3")
+                            fixTypeDesc = config.OutLangData("CBOStopLossOrder");
+                        else if (fixType == "4")
+                            fixTypeDesc = config.OutLangData("CBOStopLimitOrder");
                     }
                     else if (dr["MarketPrice"].ToString().ToUpper() == "Y")
                     {
-                        _fd = config.OutLangData("CBOMarketOrder");
+                        fixTypeDesc = config.OutLangData("CBOMarketOrder");
                     }
                     else
                     {
-                        _fd = config.OutLangData("CBOLimitOrder");
+                        fixTypeDesc = config.OutLangData("CBOLimitOrder");
                     }
 
-                    lstItem.SubItems.Add(_fd);
+                    lstItem.SubItems.Add(fixTypeDesc);
                     lstItem.SubItems[lstItem.SubItems.Count - 1].Name = "FixTypeDesc";
                     lstItem.SubItems.Add(dr["StopPrice"].ToString());
                     lstItem.SubItems[lstItem.SubItems.Count - 1].Name = "StopPrice";
@@ -392,7 +392,7 @@ namespace VIPOrders
                 return false;
             }
 
-            bool flg = false;
+            bool orderLoaded = false;
             try
             {
                 ListView lstOrd = null;
@@ -526,9 +526,9 @@ namespace VIPOrders
                         decimal total = new decimal(-1);
                         if (lstOrd.Items[intIndex].SubItems["Price"].Text != "")
                         {
-                            string _temp = lstOrd.Items[intIndex].SubItems["Price"].Text;
-                            if (char.IsNumber(_temp, 0))
-                                total = decimal.Parse(_shrs) * decimal.Parse(_temp.Replace(",", "")) * decimal.Parse(faceValue.ToString());
+                            string priceText = lstOrd.Items[intIndex].SubItems["Price"].Text;
+                            if (char.IsNumber(priceText, 0))
+                                total = decimal.Parse(_shrs) * decimal.Parse(priceText.Replace(",", "")) * decimal.Parse(faceValue.ToString());
                             else if (char.IsNumber(lblLimitUp.Text, 0))
                                 total = decimal.Parse(_shrs) * decimal.Parse(lblLimitUp.Text) * decimal.Parse(faceValue.ToString());
                             else
@@ -572,19 +572,19 @@ namespace VIPOrders
                     }
                     else
                     {
-                        ((NumericUpDown)cboPrice).Value = decimal.Parse(lstOrd.Items[intIndex].SubItems["Price"].Text.Replace(",", ""));
+                        cboPrice.Value = decimal.Parse(lstOrd.Items[intIndex].SubItems["Price"].Text.Replace(",", ""));
                     }
                     // "DC" is mapped to "0" so it matches a value in cbOrderValidity.
-                    string _vali = lstOrd.Items[intIndex].SubItems["OrderValidity"].Text;
-                    if (_vali.ToUpper().IndexOf("DC") >= 0)
-                        _vali = "0";
-                    cbOrderValidity.SelectedValue = _vali;
+                    string validity = lstOrd.Items[intIndex].SubItems["OrderValidity"].Text;
+                    if (validity.ToUpper().IndexOf("DC") >= 0)
+                        validity = "0";
+                    cbOrderValidity.SelectedValue = validity;
                     DateTime dt = new DateTime();
 
                     // Expects d/M/yyyy. If the text does not split into three parts, dt stays
                     // DateTime.MinValue. The picker rejects that value and the exception is
                     // swallowed, so the picker keeps its previous date.
-                    if (_vali == "6")
+                    if (validity == "6")
                     {
                         try
                         {
@@ -605,16 +605,16 @@ namespace VIPOrders
                     
                     decimal _Value = 0;
 
-                    string _fix = "";
+                    string fixType = "";
                     if (lstOrd.Items[intIndex].SubItems["FixType"].Text != "")
                     {
-                        _fix = lstOrd.Items[intIndex].SubItems["FixType"].Text;
+                        fixType = lstOrd.Items[intIndex].SubItems["FixType"].Text;
                         // Stop-loss (3) selects price type 2 and stop-limit (4) selects 3. Both
                         // load the trigger from StopPrice, and only stop-limit also loads the
                         // limit price.
-                        if (_fix == "3" || _fix == "4")
+                        if (fixType == "3" || fixType == "4")
                         {
-                            if (_fix == "3")
+                            if (fixType == "3")
                                 cboPriceType.SelectedIndex = 2;
                             else
                                 cboPriceType.SelectedIndex = 3;
@@ -622,18 +622,18 @@ namespace VIPOrders
                             try
                             {
                                 _Value = decimal.Parse(lstOrd.Items[intIndex].SubItems["StopPrice"].Text.Replace(",", ""));
-                                ((NumericUpDown)cboTriggerPrice).Value = _Value;
+                                cboTriggerPrice.Value = _Value;
                             }
                             catch { }
 
-                            if (_fix == "4")
+                            if (fixType == "4")
                             {
-                                ((NumericUpDown)cboPrice).Value = decimal.Parse(lstOrd.Items[intIndex].SubItems["Price"].Text.Replace(",", "")); ;
+                                cboPrice.Value = decimal.Parse(lstOrd.Items[intIndex].SubItems["Price"].Text.Replace(",", ""));
                             }
                         }
-                        else if (_fix == "2")
+                        else if (fixType == "2")
                         {
-                            ((NumericUpDown)cboPrice).Value = decimal.Parse(lstOrd.Items[intIndex].SubItems["Price"].Text.Replace(",", "")); ;
+                            cboPrice.Value = decimal.Parse(lstOrd.Items[intIndex].SubItems["Price"].Text.Replace(",", ""));
                         }
                     }
 						
@@ -688,7 +688,7 @@ namespace VIPOrders
                     // locked, and the quantity field gets focus.
                     lblLimitDown.Visible = true;
                     lblLimitUp.Visible = true;
-                    flg = true;
+                    orderLoaded = true;
                     pnlColored.Text = config.OutLangData("pnlColored") + " - " + config.OutLangData("Update");
                     pnlCompanies.Enabled = false;
                     cboSymbel.Enabled = false;
@@ -709,7 +709,7 @@ namespace VIPOrders
             {
                 MessageBox.Show(ex.Message + "\n\n" + ex.StackTrace);
             }
-            return flg;
+            return orderLoaded;
         }
         
         private void lnkPortfolio_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
@@ -934,10 +934,10 @@ namespace VIPOrders
                 if (lstOrd.SelectedIndices.Count > 0)
                 {
                     string _id = lstOrd.Items[lstOrd.SelectedIndices[0]].SubItems[lstOrd.Columns[_slNo].Index].Text;
-                    string _tits = " ";
-                    _tits += lstOrd.Items[lstOrd.SelectedIndices[0]].SubItems[lstOrd.Columns[_Type].Index].Text
+                    string title = " ";
+                    title += lstOrd.Items[lstOrd.SelectedIndices[0]].SubItems[lstOrd.Columns[_Type].Index].Text
                         + " " + lstOrd.Items[lstOrd.SelectedIndices[0]].SubItems[lstOrd.Columns[_Symbol].Index].Text;
-                    frmOrderStatus frmos = new frmOrderStatus(config, _id, _LOGIN_DATE, _tits);
+                    frmOrderStatus frmos = new frmOrderStatus(config, _id, _LOGIN_DATE, title);
                     frmos.ShowDialog();
                 }
             }

@@ -973,8 +973,8 @@ namespace VIPOrders
                         // fee controls are hidden.
                         if (ClientCanHaveFund)
                         {
-                            double frisFess = getRiskFees(arrowsTotPrice);
-                            txtRiskFees.Text = frisFess.ToString("#,#0.00");
+                            double riskFees = getRiskFees(arrowsTotPrice);
+                            txtRiskFees.Text = riskFees.ToString("#,#0.00");
                             this.lblRiskFees.Visible = true;
                             this.txtRiskFees.Visible = true;
                         }
@@ -1006,7 +1006,7 @@ namespace VIPOrders
         /// </summary>
         private double getRiskFees(double totArrowsPrice)
         {
-            double rf = 0;
+            double riskFees = 0;
 
             if (totArrowsPrice > double.Parse(lblBalanceV.Text)
                 && config.g_loginResponse.Tables["LogResponse"].Rows[0]["InvestorType"].ToString().ToLower() != "credit_broker")
@@ -1022,7 +1022,7 @@ namespace VIPOrders
                         // fee of 2, a total of 15000 and a balance of 10000, the fee is 0.02 ×
                         // 5000 = 100. FundRiskFees is a double here, so the division by 100 is not
                         // an integer division.
-                        rf = (FundRiskFees / 100) * (totArrowsPrice - double.Parse(lblBalanceV.Text));
+                        riskFees = (FundRiskFees / 100) * (totArrowsPrice - double.Parse(lblBalanceV.Text));
                     }
                     else
                     {
@@ -1030,14 +1030,14 @@ namespace VIPOrders
                         // executed yet.
                         if (!(ExecutedSharesNumber > 0))//No Executed shares
                         {
-                            rf = FundRiskFees;
+                            riskFees = FundRiskFees;
                         }
                         else
                         {
-                            rf = 0;
+                            riskFees = 0;
                         }
                     }
-                    totArrowsPrice += rf;
+                    totArrowsPrice += riskFees;
                     // After the fee is added, the total is red only when it exceeds the balance
                     // plus the available credit. Non-fundable clients are red as soon as they
                     // exceed the balance.
@@ -1051,7 +1051,7 @@ namespace VIPOrders
                     this.lblTotalPriceV.ForeColor = System.Drawing.Color.Red;
                 }
             }
-            return rf;
+            return riskFees;
         }
     }
 }
