@@ -1743,7 +1743,7 @@ namespace VIPOrders
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.frmMain_Closing);
 			this.VisibleChanged += new System.EventHandler(this.frmMain_VisibleChanged);
 			this.btnAutoHideOrdersD.Click += new System.EventHandler(this.btnAutoHideOrdersD_Click);
-			this.btnAutoHideOrdersU.Click += new System.EventHandler(this.button1_Click_1);
+			this.btnAutoHideOrdersU.Click += new System.EventHandler(this.btnAutoHideOrdersU_Click);
 			this.btnButAllAmount.Click += new System.EventHandler(this.btnButAllAmount_Click);
 			this.btnCancelOrder.Click += new System.EventHandler(this.btnCancelOrder_Click);
 			this.btnChangeUser.Click += new System.EventHandler(this.btnChangeUser_Click);

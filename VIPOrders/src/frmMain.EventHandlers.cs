@@ -891,7 +891,7 @@ namespace VIPOrders
         }
  
 
-        private void button1_Click_1(object sender, EventArgs e)
+        private void btnAutoHideOrdersU_Click(object sender, EventArgs e)
         {            
             ChangePnlView();
         }

@@ -98,7 +98,7 @@ namespace VIPOrders.Tests
                 ui.OnDialog<frmRegisterMulty>(form => { form.txtNin.Text = "1003"; form.txtPassword.Text = "3333"; form.btnOK.PerformClick(); });
                 ui.OnDialog<frmRegisterSelect>(form => form.btnSave.PerformClick());
                 frmLogin login = new frmLogin(ui.Config);
-                login.GetType().GetMethod("button1_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(login, new object[] { null, null });
+                login.GetType().GetMethod("btnRegister_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(login, new object[] { null, null });
                 Assert.Equal(new[] { "Registered" }, ui.Messages);
                 ui.Login("1003", "3333");
                 Assert.Equal("true", ui.Config.strLoged);

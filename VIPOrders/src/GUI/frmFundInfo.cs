@@ -49,9 +49,7 @@ namespace VIPOrders.GUI
             // Parsing uses the current culture.
             double.TryParse(pDebit, out tempDebit);
             double.TryParse(pAvCredit, out tempAvCredit);
-            double.TryParse(pAvCredit, out tempAvCredit);
             double.TryParse(pCollectedBalance, out tempCollectedBalance);
-            double.TryParse(pUnCollectedBalance, out tempUnCollectedBalance);
             double.TryParse(pUnCollectedBalance, out tempUnCollectedBalance);
             double.TryParse(pBuyOrdersInMarket, out tempBuyOrdersInMarket);                        
             

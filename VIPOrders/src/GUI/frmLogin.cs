@@ -174,7 +174,7 @@ namespace VIPOrders.GUI
 			this.toolTip1.SetToolTip(this.btnRegister, "التسجيل");
 			this.btnRegister.UseVisualStyleBackColor = false;
 			this.btnRegister.Visible = false;
-			this.btnRegister.Click += new System.EventHandler(this.button1_Click);
+			this.btnRegister.Click += new System.EventHandler(this.btnRegister_Click);
 			// 
 			// lblPassword
 			// 
@@ -827,7 +827,7 @@ namespace VIPOrders.GUI
 
 			return strResult;
 		}
-		private void button1_Click(object sender, System.EventArgs e)
+		private void btnRegister_Click(object sender, System.EventArgs e)
 		{
 			frmRegisterMulty xForm = new frmRegisterMulty(config, DateTime.Now.Date.ToString("dd-MM-yyyy"), true);
 			xForm.ShowDialog();
