@@ -729,9 +729,7 @@ namespace VIPOrders
         /// </summary>
         private decimal getAccruedValue(decimal volume, DataRow comp)
         {
-            decimal accvalue = new decimal(0);            
-            accvalue = (decimal.Parse(comp["FaceValue"].ToString()) * (decimal.Parse(comp["ProfitPercentage"].ToString()) / new decimal(100)) * (decimal.Parse(comp["AccruedDays"].ToString()) / new decimal(365)) * volume);
-            return accvalue;
+            return (decimal.Parse(comp["FaceValue"].ToString()) * (decimal.Parse(comp["ProfitPercentage"].ToString()) / new decimal(100)) * (decimal.Parse(comp["AccruedDays"].ToString()) / new decimal(365)) * volume);
         }
 
         private void funCalculateOrderPrices(string priceText)
