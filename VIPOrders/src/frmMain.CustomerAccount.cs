@@ -515,7 +515,7 @@ namespace VIPOrders
 								// Disposing the second tab page removes it from the tab control.
 								tabControl1.TabPages[1].Dispose();
 							}
-							menuItem42.Visible = true;
+							mnuLoginAgain.Visible = true;
 							tlbOperations.Font = new Font(tlbOperations.Font.FontFamily,8f);
 						}
 						else
@@ -537,7 +537,7 @@ namespace VIPOrders
 							cboPhone.Visible = false;
 							lblMob.Text = config.g_loginResponse.Tables["Accounts"].Rows[0]["Mobile"].ToString();
 							lblNin.Text = config.g_loginResponse.Tables["Accounts"].Rows[0]["NIN"].ToString();
-							menuItem42.Visible = true;
+							mnuLoginAgain.Visible = true;
 							// Selecting the first row in all three combos makes the investor's
 							// single account the current one.
 							cboNinNum.SelectedIndex = 0;
@@ -564,7 +564,7 @@ namespace VIPOrders
 						lblCustomerName.Visible = false;
 						lblClientNameVV.Visible = false;
 						this.OperationalStatement.Visible = true;
-						this.menuItem34.Visible = true;
+						this.mnuOperationalStatement.Visible = true;
 						this.btnChangeUser.Visible = false;
 						cboNinNum.Visible = true;
 						cboName.Visible = true;
@@ -589,7 +589,7 @@ namespace VIPOrders
 						lblCustomerName.Visible = false;
 						lblClientNameVV.Visible = false;
 						this.OperationalStatement.Visible = true;
-						this.menuItem34.Visible = true;
+						this.mnuOperationalStatement.Visible = true;
 						this.btnChangeUser.Visible = false;
 
 						cboNinNum.Visible = true;

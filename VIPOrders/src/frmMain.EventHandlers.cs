@@ -12,12 +12,12 @@ namespace VIPOrders
 {
 	public partial class frmMain : System.Windows.Forms.Form
 	{
-        private void menuItem18_Click_1(object sender, EventArgs e)
+        private void mnuLivePrices_Click(object sender, EventArgs e)
         {
             System.Diagnostics.Process.Start("http://www.brokerage.example/streamer/newStreamer_ar.htm");
         }
 
-        private void menuItem17_Click_1(object sender, EventArgs e)
+        private void mnuWebsite_Click(object sender, EventArgs e)
         {
             System.Diagnostics.Process.Start("http://www.brokerage.example");
         }
@@ -327,7 +327,7 @@ namespace VIPOrders
             catch { }
         }
 
-        private void menuItem6_Click_1(object sender, EventArgs e)
+        private void mnuBuyAtHighest_Click(object sender, EventArgs e)
         {
             try
             {
@@ -353,7 +353,7 @@ namespace VIPOrders
             catch { }
         }
 
-        private void menuItem7_Click_1(object sender, EventArgs e)
+        private void mnuBuyAtMarket_Click(object sender, EventArgs e)
         {
             try
             {
@@ -374,7 +374,7 @@ namespace VIPOrders
             catch { }
         }
 
-        private void menuItem8_Click_1(object sender, EventArgs e)
+        private void mnuBuyAtLowest_Click(object sender, EventArgs e)
         {
             try
             {
@@ -395,7 +395,7 @@ namespace VIPOrders
             catch { }
         }
 
-        private void menuItem16_Click_1(object sender, EventArgs e)
+        private void mnuBuyAtPrice_Click(object sender, EventArgs e)
         {
             try
             {
@@ -416,7 +416,7 @@ namespace VIPOrders
             catch { }
         }
 
-        private void menuItem3_Click_1(object sender, EventArgs e)
+        private void mnuSellAtMarket_Click(object sender, EventArgs e)
         {
             try
             {
@@ -437,7 +437,7 @@ namespace VIPOrders
             catch { }
         }
 
-        private void menuItem15_Click_1(object sender, EventArgs e)
+        private void mnuSellAtPrice_Click(object sender, EventArgs e)
         {
             try
             {
@@ -795,7 +795,7 @@ namespace VIPOrders
             buyByAllBalance = chkBuyAllBalance.Checked;
         }
 
-        private void menuItem10_Click(object sender, System.EventArgs e)
+        private void mnuDeleteShare_Click(object sender, System.EventArgs e)
         {
             DeleteSelectedShareInfo();
         }
@@ -849,7 +849,7 @@ namespace VIPOrders
             }
         }
 
-        private void menuItem11_Click(object sender, System.EventArgs e)
+        private void mnuSelectShare_Click(object sender, System.EventArgs e)
         {
             SelectFromSharesInfo();
         }
@@ -867,7 +867,7 @@ namespace VIPOrders
             Application.Exit();
         }
 
-        private void menuItem12_Click(object sender, System.EventArgs e)
+        private void mnuExit_Click(object sender, System.EventArgs e)
         {
             CloseSolution();
         }
@@ -994,22 +994,22 @@ namespace VIPOrders
         }
 
 
-        private void menuItem25_Click(object sender, EventArgs e)
+        private void mnuNewOrder_Click(object sender, EventArgs e)
         {
             search();
         }
         
-        private void menuItem27_Click(object sender, EventArgs e)
+        private void mnuCancelOrder_Click(object sender, EventArgs e)
         {
             FunCancelOrder();
         }
 
-        private void menuItem28_Click(object sender, EventArgs e)
+        private void mnuOrderStatus_Click(object sender, EventArgs e)
         {
             FunOrderStatus();
         }
 
-        private void menuItem26_Click(object sender, EventArgs e)
+        private void mnuSendOrder_Click(object sender, EventArgs e)
         {
             if (pnlColored.Enabled == false) return;
 
@@ -1024,13 +1024,13 @@ namespace VIPOrders
             funGetBalance();
         }
 
-        private void menuItem29_Click(object sender, EventArgs e)
+        private void mnuBalanceDetails_Click(object sender, EventArgs e)
         {
             VIPOrders.GUI.frmCustomerBalanceDetails frm = new VIPOrders.GUI.frmCustomerBalanceDetails(config, _LOGIN_DATE, cboNinNum.Text);
             frm.Show();
         }
 
-        private void menuItem31_Click(object sender, EventArgs e)
+        private void mnuTodaysOrders_Click(object sender, EventArgs e)
         {
             // Reports are blocked only when strEnableReport is exactly "False".
             if (config.strEnableReport == "False")
@@ -1047,14 +1047,14 @@ namespace VIPOrders
             frm.Show();
         }
 
-        private void menuItem30_Click(object sender, EventArgs e)
+        private void mnuChangePassword_Click(object sender, EventArgs e)
         {
             VIPOrders.GUI.frmChangePassword frm = new VIPOrders.GUI.frmChangePassword(config, _LOGIN_DATE);
             frm.ShowDialog();
             frm.Dispose();
         }
 
-        private void menuItem32_Click(object sender, EventArgs e)
+        private void mnuTodaysTrades_Click(object sender, EventArgs e)
         {
             if (config.strEnableReport == "False")
             {
@@ -1068,7 +1068,7 @@ namespace VIPOrders
             frm.Show();
         }
 
-        private void menuItem33_Click(object sender, EventArgs e)
+        private void mnuStatement_Click(object sender, EventArgs e)
         {
             if (config.strEnableReport == "False")
             {
@@ -1079,7 +1079,7 @@ namespace VIPOrders
             frmrpt.Show();
         }
 
-        private void menuItem34_Click(object sender, EventArgs e)
+        private void mnuOperationalStatement_Click(object sender, EventArgs e)
         {
             if (config.strEnableReport == "False")
             {

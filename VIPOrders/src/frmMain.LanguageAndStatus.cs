@@ -44,28 +44,28 @@ namespace VIPOrders
 				lblTotVal.Text = config.OutLangData("lblTotVal");
 				lblMArketStatus.Text = config.OutLangData("lblMArketStatus");
 				lnkWebsite.Text = config.OutLangData("lnkWebsite");
-				menuItem9.Text = config.OutLangData("menuItem9");
-				menuItem12.Text = config.OutLangData("menuItem12");
-				menuItem13.Text = config.OutLangData("menuItem13");
-				menuItem25.Text = config.OutLangData("menuItem25");
-				menuItem27.Text = config.OutLangData("menuItem27");
-				menuItem28.Text = config.OutLangData("menuItem28");
-				menuItem26.Text = config.OutLangData("menuItem26");
-				menuItem43.Text = config.OutLangData("menuItem43");
-				menuItem14.Text = config.OutLangData("menuItem14");
-				menuItem29.Text = config.OutLangData("menuItem29");
-				menuItem41.Text = config.OutLangData("menuItem41");
+				mnuFile.Text = config.OutLangData("menuItem9");
+				mnuExit.Text = config.OutLangData("menuItem12");
+				mnuOrders.Text = config.OutLangData("menuItem13");
+				mnuNewOrder.Text = config.OutLangData("menuItem25");
+				mnuCancelOrder.Text = config.OutLangData("menuItem27");
+				mnuOrderStatus.Text = config.OutLangData("menuItem28");
+				mnuSendOrder.Text = config.OutLangData("menuItem26");
+				mnuOrdersListSize.Text = config.OutLangData("menuItem43");
+				mnuReports.Text = config.OutLangData("menuItem14");
+				mnuBalanceDetails.Text = config.OutLangData("menuItem29");
+				mnuShareTrades.Text = config.OutLangData("menuItem41");
 				ShareTrade.Text = config.OutLangData("ShareTrade");
-				menuItem40.Text = config.OutLangData("CustomerDetails");
-				menuItem30.Text = config.OutLangData("menuItem30");
-				menuItem31.Text = config.OutLangData("menuItem31");
-				menuItem32.Text = config.OutLangData("menuItem32");
-				menuItem33.Text = config.OutLangData("menuItem33");
-				menuItem34.Text = config.OutLangData("menuItem34");
-				menuItem37.Text = config.OutLangData("menuItem37");
-				menuItem38.Text = config.OutLangData("menuItem38");
-				menuItem39.Text = config.OutLangData("menuItem39");
-				menuItem42.Text = config.OutLangData("menuItem42");
+				mnuCustomerDetails.Text = config.OutLangData("CustomerDetails");
+				mnuChangePassword.Text = config.OutLangData("menuItem30");
+				mnuTodaysOrders.Text = config.OutLangData("menuItem31");
+				mnuTodaysTrades.Text = config.OutLangData("menuItem32");
+				mnuStatement.Text = config.OutLangData("menuItem33");
+				mnuOperationalStatement.Text = config.OutLangData("menuItem34");
+				mnuLanguage.Text = config.OutLangData("menuItem37");
+				mnuArabic.Text = config.OutLangData("menuItem38");
+				mnuEnglish.Text = config.OutLangData("menuItem39");
+				mnuLoginAgain.Text = config.OutLangData("menuItem42");
 				lblBalance.Text = config.OutLangData("lblBalance");
 				lblMarketValue.Text = config.OutLangData("lblMarketValue");
 
@@ -104,15 +104,15 @@ namespace VIPOrders
 
 				lblMaxPrice.Text = config.OutLangData("lblMaxPrice");
 				lblLowPrice.Text = config.OutLangData("lblLowPrice");
-				menuItem10.Text = config.OutLangData("menuItem10");
-				menuItem11.Text = config.OutLangData("menuItem11");
-				menuItem22.Text = config.OutLangData("menuItem22");
-				menuItem23.Text = config.OutLangData("menuItem23");
-				menuItem24.Text = config.OutLangData("menuItem24");
-				menuItem18.Text = config.OutLangData("menuItem18");
-				menuItem19.Text = config.OutLangData("menuItem19");
-				menuItem20.Text = config.OutLangData("menuItem20");
-				menuItem21.Text = config.OutLangData("menuItem21");
+				mnuDeleteShare.Text = config.OutLangData("menuItem10");
+				mnuSelectShare.Text = config.OutLangData("menuItem11");
+				mnuAmendListedOrder.Text = config.OutLangData("menuItem22");
+				mnuCancelListedOrder.Text = config.OutLangData("menuItem23");
+				mnuListedOrderStatus.Text = config.OutLangData("menuItem24");
+				mnuLivePrices.Text = config.OutLangData("menuItem18");
+				mnuTrayHide.Text = config.OutLangData("menuItem19");
+				mnuTrayShow.Text = config.OutLangData("menuItem20");
+				mnuTrayExit.Text = config.OutLangData("menuItem21");
 
 				pnlColored.Text = config.OutLangData("pnlColored");
 				lblOrderType.Text = config.OutLangData("lblOrderType");
@@ -247,14 +247,14 @@ namespace VIPOrders
 		/// grids and the validity list are refilled in the new language, and the selected symbol is
 		/// restored afterwards. The label texts and the customer combos are refilled once it shows.
 		/// </summary>
-		private void menuItem39_Click(object sender, System.EventArgs e)
+		private void mnuEnglish_Click(object sender, System.EventArgs e)
 		{
 			try
 			{
 				this.Hide();
 				this.RightToLeft = RightToLeft.No;
-				menuItem39.Checked = true;
-				menuItem38.Checked = false;
+				mnuEnglish.Checked = true;
+				mnuArabic.Checked = false;
 				config.CurrentLanguage = (int)LanguageId.English;
 				string tmpSelectedSymbolName = "";
 				// SelectedValue is read only when an item is selected, because with no selection
@@ -308,7 +308,7 @@ namespace VIPOrders
 			this.cbOrderValidity.SelectedIndex=0;
 		}
 
-		private void menuItem38_Click_1(object sender, System.EventArgs e)
+		private void mnuArabic_Click(object sender, System.EventArgs e)
 		{
 			try
 			{
@@ -317,8 +317,8 @@ namespace VIPOrders
 				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ar-QA");
 				this.Hide();
 				this.RightToLeft = RightToLeft.Yes;
-				menuItem39.Checked = false;
-				menuItem38.Checked = true;
+				mnuEnglish.Checked = false;
+				mnuArabic.Checked = true;
 				config.CurrentLanguage = (int)LanguageId.Arabic;
 				string tmpSelectedSymbolName = "";
 				if(cboSymbel.SelectedIndex > -1)
@@ -367,7 +367,7 @@ namespace VIPOrders
 			this.tmrRefreshOrders.Start();
 		}
 
-		private void menuItem40_Click(object sender, System.EventArgs e)
+		private void mnuCustomerDetails_Click(object sender, System.EventArgs e)
 		{
 			frmCustomerDetails frmNewFrm = new frmCustomerDetails(config, cboNinNum.Text);
 			frmNewFrm.Show();
@@ -653,7 +653,7 @@ namespace VIPOrders
 				}
 		}
 
-        private void menuItem41_Click(object sender, System.EventArgs e)
+        private void mnuShareTrades_Click(object sender, System.EventArgs e)
         {
             if (config.strEnableReport == "False")
             {
@@ -664,7 +664,7 @@ namespace VIPOrders
             SharesTrad.Show();
         }
 
-		private void menuItem42_Click(object sender, System.EventArgs e)
+		private void mnuLoginAgain_Click(object sender, System.EventArgs e)
 		{
 			this.Hide();
 			funCallLogin();
@@ -696,7 +696,7 @@ namespace VIPOrders
 			}
 		}
 
-		private void menuItem43_Click(object sender, System.EventArgs e)
+		private void mnuOrdersListSize_Click(object sender, System.EventArgs e)
 		{
 			ChangePnlView();
 		}

@@ -760,7 +760,7 @@ namespace VIPOrders
         /// Exactly one selected order is required. A disabled pnlOrder or an empty list returns
         /// without a message.
         /// </summary>
-        private void menuItem22_Click_1(object sender, System.EventArgs e)
+        private void mnuAmendListedOrder_Click(object sender, System.EventArgs e)
         {
             try
             {
@@ -877,7 +877,7 @@ namespace VIPOrders
             }
         }
 
-        private void menuItem23_Click_1(object sender, System.EventArgs e)
+        private void mnuCancelListedOrder_Click(object sender, System.EventArgs e)
         {
             FunCancelOrder();
         }
@@ -947,7 +947,7 @@ namespace VIPOrders
             }
         }
 
-        private void menuItem24_Click_1(object sender, System.EventArgs e)
+        private void mnuListedOrderStatus_Click(object sender, System.EventArgs e)
         {
             FunOrderStatus();
         }
@@ -981,17 +981,17 @@ namespace VIPOrders
             }
         }
 
-        private void menuItem21_Click_1(object sender, System.EventArgs e)
+        private void mnuTrayExit_Click(object sender, System.EventArgs e)
         {
             Application.Exit();
         }
 
-        private void menuItem20_Click_1(object sender, System.EventArgs e)
+        private void mnuTrayShow_Click(object sender, System.EventArgs e)
         {
             this.Show();
         }
 
-        private void menuItem19_Click_1(object sender, System.EventArgs e)
+        private void mnuTrayHide_Click(object sender, System.EventArgs e)
         {
             this.Hide();
         }

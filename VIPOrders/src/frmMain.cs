@@ -44,21 +44,21 @@ namespace VIPOrders
                 dtpExpirationDate.Value = ServerDate;
                 // An expiry date can be no earlier than the day after the server date.
                 dtpExpirationDate.MinDate = ServerDate.AddDays(1);
-                // A negative language value hides the language menu. Arabic checks menuItem38,
-                // and any other value checks menuItem39.
+                // A negative language value hides the language menu. Arabic checks mnuArabic,
+                // and any other value checks mnuEnglish.
                 if (config.CurrentLanguage < 0)
                 {
-                    menuItem37.Visible = false;
+                    mnuLanguage.Visible = false;
                 }
                 else
                 {
                     if (config.CurrentLanguage == (int)LanguageId.Arabic)
                     {
-                        menuItem38.Checked = true;
+                        mnuArabic.Checked = true;
                     }
                     else
                     {
-                        menuItem39.Checked = true;
+                        mnuEnglish.Checked = true;
                     }
                 }
                 funSetCustomerSearchPanel();
@@ -114,7 +114,7 @@ namespace VIPOrders
         #endregion
 
         #region Order
-        private void menuItem2_Click(object sender, System.EventArgs e)
+        private void mnuSellAtHighest_Click(object sender, System.EventArgs e)
         {
             try
             {
@@ -124,7 +124,7 @@ namespace VIPOrders
                     return;
                 }
 
-                // The first and fourth arguments are both the upper limit here. menuItem4 passes
+                // The first and fourth arguments are both the upper limit here. mnuSellAtLowest passes
                 // the lower limit in the fourth position instead.
                 frmOrderFromFly frm = new frmOrderFromFly("بيع", cboSymbel.Text, cboShare.Text, lblLimitUp.Text, lblLimitUp.Text, lblLimitDown.Text, lblBalanceV.Text, cboNinNum.Text, config, _LOGIN_DATE, lblLimitDown.Text, lblLimitUp.Text, getSharedOrders());
                 frm.ShowDialog();
@@ -145,7 +145,7 @@ namespace VIPOrders
             }
         }
 
-        private void menuItem4_Click(object sender, System.EventArgs e)
+        private void mnuSellAtLowest_Click(object sender, System.EventArgs e)
         {
             try
             {

@@ -25,10 +25,10 @@ namespace VIPOrders.Tests
                 bool investor = user == "1001";
                 Assert.Equal(!investor, Ui.Get<ComboBox>(main, "cboNinNum").Visible);
                 Assert.Equal(investor, Ui.Get<GroupBox>(main, "grpUserInfo").Visible);
-                Assert.Equal(user == "credit" || user == "monitor", Ui.Get<MenuItem>(main, "menuItem34").Visible);
+                Assert.Equal(user == "credit" || user == "monitor", Ui.Get<MenuItem>(main, "mnuOperationalStatement").Visible);
                 Assert.Equal(user == "monitor", Ui.Get<bool>(main, "MONITOR_USER"));
                 Assert.Equal(investor ? 1 : 2, Ui.Get<TabControl>(main, "tabControl1").TabPages.Count);
-                Assert.Equal(investor, Ui.Get<MenuItem>(main, "menuItem42").Visible);
+                Assert.Equal(investor, Ui.Get<MenuItem>(main, "mnuLoginAgain").Visible);
             }
         }
 
@@ -85,8 +85,8 @@ namespace VIPOrders.Tests
                 main.Show();
                 Ui.Get<Button>(main, "btnSearch").PerformClick();
                 Ui.Get<ComboBox>(main, "cboSymbel").SelectedValue = "QNBK";
-                Ui.Get<MenuItem>(main, "menuItem39").PerformClick();
-                Ui.Get<MenuItem>(main, "menuItem38").PerformClick();
+                Ui.Get<MenuItem>(main, "mnuEnglish").PerformClick();
+                Ui.Get<MenuItem>(main, "mnuArabic").PerformClick();
                 Ui.Settle();
                 Assert.Equal(new[] { System.Threading.Thread.CurrentThread.ManagedThreadId }, threads);
                 Assert.Equal("0.00", Ui.Get<Label>(main, "lblSharesPriceV").Text);
@@ -101,12 +101,12 @@ namespace VIPOrders.Tests
             {
                 frmMain main = ui.Main("broker", "broker");
                 ui.Answer = DialogResult.No;
-                Ui.Get<MenuItem>(main, "menuItem12").PerformClick();
+                Ui.Get<MenuItem>(main, "mnuExit").PerformClick();
                 Assert.Equal(new[] { ui.Config.OutLangData("MSG10") }, ui.Messages);
                 Assert.True(main.Visible);
-                Ui.Get<MenuItem>(main, "menuItem19").PerformClick();
+                Ui.Get<MenuItem>(main, "mnuTrayHide").PerformClick();
                 Assert.False(main.Visible);
-                Ui.Get<MenuItem>(main, "menuItem20").PerformClick();
+                Ui.Get<MenuItem>(main, "mnuTrayShow").PerformClick();
                 Assert.True(main.Visible);
             }
         }
@@ -129,7 +129,7 @@ namespace VIPOrders.Tests
                     ((frmLogin)login).btnGO.PerformClick();
                 };
                 typing.Start();
-                Ui.Get<MenuItem>(main, "menuItem42").PerformClick();
+                Ui.Get<MenuItem>(main, "mnuLoginAgain").PerformClick();
                 Assert.NotNull(login);
                 Assert.Equal("multi", ui.Config.strLoginID);
                 Assert.Equal("multi_investor", ui.Config.g_loginResponse.Tables["LogResponse"].Rows[0]["InvestorType"]);

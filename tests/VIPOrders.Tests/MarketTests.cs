@@ -179,9 +179,9 @@ namespace VIPOrders.Tests
                 Assert.Equal(new[] { "QNBK", "ORDS" }, watch.Items.Cast<ListViewItem>().Select(i => i.SubItems[9].Text));
 
                 watch.Items[1].Selected = true;
-                Ui.Get<MenuItem>(main, "menuItem11").PerformClick();
+                Ui.Get<MenuItem>(main, "mnuSelectShare").PerformClick();
                 Assert.Equal("ORDS", Ui.Get<ComboBox>(main, "cboSymbel").SelectedValue);
-                Ui.Get<MenuItem>(main, "menuItem10").PerformClick();
+                Ui.Get<MenuItem>(main, "mnuDeleteShare").PerformClick();
                 Assert.Single(watch.Items);
                 Assert.Equal(new[] { "QNBK" }, File.ReadAllLines(file));
             }
@@ -244,7 +244,7 @@ namespace VIPOrders.Tests
                 frmMain main = ui.Main("broker", "broker");
                 Assert.Equal(1, ui.Config.CurrentLanguage);
                 ChooseShare(main, "ORDS");
-                Ui.Get<MenuItem>(main, "menuItem39").PerformClick();
+                Ui.Get<MenuItem>(main, "mnuEnglish").PerformClick();
                 Ui.Settle();
                 Assert.Equal(2, ui.Config.CurrentLanguage);
                 Assert.Equal(RightToLeft.No, main.RightToLeft);
@@ -252,7 +252,7 @@ namespace VIPOrders.Tests
                 Assert.Equal("Day", ((DataRowView)Ui.Get<ComboBox>(main, "cbOrderValidity").Items[0])["Name"]);
                 Assert.Equal("ORDS", Ui.Get<ComboBox>(main, "cboSymbel").SelectedValue);
                 Assert.Equal("Telecom", Text(main, "cboShare"));
-                Ui.Get<MenuItem>(main, "menuItem38").PerformClick();
+                Ui.Get<MenuItem>(main, "mnuArabic").PerformClick();
                 Ui.Settle();
                 Assert.Equal(ui.Config.OutLangData("lblBalance"), Text(main, "lblBalance"));
                 Assert.Equal(RightToLeft.Yes, main.RightToLeft);

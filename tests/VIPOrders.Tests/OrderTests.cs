@@ -160,11 +160,11 @@ namespace VIPOrders.Tests
                 int done = list.Items.Cast<ListViewItem>().First(i => i.SubItems["Sl_No"].Text == "2").Index;
 
                 Select(list, done);
-                Get<MenuItem>(main, "menuItem22").PerformClick();
+                Get<MenuItem>(main, "mnuAmendListedOrder").PerformClick();
                 Assert.Equal(ui.Config.OutLangData("MSG2"), ui.Messages.Last());
 
                 Select(list, open);
-                Get<MenuItem>(main, "menuItem22").PerformClick();
+                Get<MenuItem>(main, "mnuAmendListedOrder").PerformClick();
                 Assert.Equal("1", Ui.Get<string>(main, "_SERIAL_NUMBER"));
                 Assert.False(Get<ComboBox>(main, "cboSymbel").Enabled);
                 Get<NumericUpDown>(main, "cboSharesAmount").Value = 20;
@@ -175,7 +175,7 @@ namespace VIPOrders.Tests
                 ui.Server.Orders[0].Status = "CAN";
                 Refresh(main);
                 Select(list, open);
-                Get<MenuItem>(main, "menuItem22").PerformClick();
+                Get<MenuItem>(main, "mnuAmendListedOrder").PerformClick();
                 Assert.Equal(ui.Config.OutLangData("MSG1"), ui.Messages.Last());
 
                 // An order priced 1,000 or more, listed anew when its customer is chosen again.
@@ -186,7 +186,7 @@ namespace VIPOrders.Tests
                 Get<ComboBox>(main, "cboNinNum").SelectedIndex = 0;
                 NewOrder(main);
                 Select(list, list.Items.Cast<ListViewItem>().First(i => i.SubItems["Sl_No"].Text == "3").Index);
-                Get<MenuItem>(main, "menuItem22").PerformClick();
+                Get<MenuItem>(main, "mnuAmendListedOrder").PerformClick();
                 Assert.Equal("3", Ui.Get<string>(main, "_SERIAL_NUMBER"));
                 Assert.Equal(1400, Get<NumericUpDown>(main, "cboPrice").Value);
 
@@ -213,7 +213,7 @@ namespace VIPOrders.Tests
                 // The second refresh updates the listed order in place.
                 Refresh(main);
                 Select(Get<ListView>(main, "lstOrdersByUser"), 0);
-                Get<MenuItem>(main, "menuItem22").PerformClick();
+                Get<MenuItem>(main, "mnuAmendListedOrder").PerformClick();
                 Assert.False(Get<ComboBox>(main, "cboSymbel").Enabled);
                 Get<NumericUpDown>(main, "cboSharesAmount").Value = 20;
                 Get<Button>(main, "btnSend").PerformClick();
@@ -245,7 +245,7 @@ namespace VIPOrders.Tests
                 int listed = 0;
                 ui.OnDialog<frmMultyCancelConfirm>(form => { listed = form.lstSelected.Items.Count; form.btnConfirm.PerformClick(); });
                 Select(list, 0, 1);
-                Get<MenuItem>(main, "menuItem23").PerformClick();
+                Get<MenuItem>(main, "mnuCancelListedOrder").PerformClick();
                 Assert.Equal(2, listed);
                 Assert.All(ui.Server.Orders, o => Assert.Equal("CAN", o.Status));
             }
@@ -257,7 +257,7 @@ namespace VIPOrders.Tests
             using (Ui ui = new Ui())
             {
                 frmMain main = Start(ui);
-                Get<MenuItem>(main, "menuItem39").PerformClick();
+                Get<MenuItem>(main, "mnuEnglish").PerformClick();
                 NewOrder(main);
                 Send(ui, main, true, 140, 10);
                 Refresh(main);
@@ -317,10 +317,10 @@ namespace VIPOrders.Tests
 
                 Get<CheckBox>(main, "chkAutoRefresh").Checked = false;
                 Assert.False(Get<Timer>(main, "tmrRefreshOrders").Enabled);
-                Get<MenuItem>(main, "menuItem43").PerformClick();
+                Get<MenuItem>(main, "mnuOrdersListSize").PerformClick();
                 Assert.Equal(DockStyle.Top, Get<Panel>(main, "pnlOrders").Dock);
                 Assert.False(Get<Panel>(main, "pnlOrder").Visible);
-                Get<MenuItem>(main, "menuItem43").PerformClick();
+                Get<MenuItem>(main, "mnuOrdersListSize").PerformClick();
                 Assert.Equal(DockStyle.None, Get<Panel>(main, "pnlOrders").Dock);
                 Assert.True(Get<Panel>(main, "pnlOrder").Visible);
             }
@@ -338,7 +338,7 @@ namespace VIPOrders.Tests
                 Select(Orders(main), 0);
                 string[] steps = null;
                 ui.OnDialog<frmOrderStatus>(form => steps = form.lstHistory.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text + " " + i.SubItems[2].Text).ToArray());
-                Get<MenuItem>(main, "menuItem24").PerformClick();
+                Get<MenuItem>(main, "mnuListedOrderStatus").PerformClick();
                 Assert.Equal(new[] { "إدخال 10", "تنفيذ 10" }, steps);
             }
         }
@@ -373,17 +373,17 @@ namespace VIPOrders.Tests
                 ui.Answer = DialogResult.Yes;
                 decimal price = 0;
                 ui.OnDialog<frmOrderFromFly>(form => { price = form.txtPrice.Value; form.txtShares.Value = 10; form.btnSend.PerformClick(); });
-                Get<MenuItem>(main, "menuItem6").PerformClick();
+                Get<MenuItem>(main, "mnuBuyAtHighest").PerformClick();
                 Assert.Equal(165, price);
                 Assert.Equal("COMP", ui.Server.Orders.Last().Status);
 
                 ui.OnDialog<frmOrderFromFly>(form => { form.txtShares.Value = 5; form.txtPrice.Value = 140; form.btnSend.PerformClick(); });
-                Get<MenuItem>(main, "menuItem16").PerformClick();
+                Get<MenuItem>(main, "mnuBuyAtPrice").PerformClick();
                 Assert.Equal(140, ui.Server.Orders.Last().Price);
                 Assert.Equal("OPEN", ui.Server.Orders.Last().Status);
 
                 ui.OnDialog<frmOrderFromFly>(form => { form.txtShares.Value = 5; form.btnSend.PerformClick(); });
-                Get<MenuItem>(main, "menuItem3").PerformClick();
+                Get<MenuItem>(main, "mnuSellAtMarket").PerformClick();
                 Order market = ui.Server.Orders.Last();
                 Assert.Equal("1", market.FixType);
                 Assert.False(market.Buy);

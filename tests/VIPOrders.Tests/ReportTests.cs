@@ -63,7 +63,7 @@ namespace VIPOrders.Tests
             using (Ui ui = new Ui())
             {
                 frmMain main = ui.Main("1001", "1111");
-                frmDailyTrades report = Open<frmDailyTrades>(() => Menu(main, "menuItem32"));
+                frmDailyTrades report = Open<frmDailyTrades>(() => Menu(main, "mnuTodaysTrades"));
                 Assert.False(report.chkAllNins.Visible);
             }
         }
@@ -93,7 +93,7 @@ namespace VIPOrders.Tests
                 frmMain main = ui.Main("broker", "broker");
                 Trade(ui, "1001", "QNBK", true, 151.1m, 10);
                 Trade(ui, "1002", "ORDS", true, 110.1m, 7);
-                frmSharesTrade report = Open<frmSharesTrade>(() => Menu(main, "menuItem41"));
+                frmSharesTrade report = Open<frmSharesTrade>(() => Menu(main, "mnuShareTrades"));
                 report.cboShare.SelectedValue = "ORDS";
                 Assert.Equal(new[] { "1002" }, Column(report, 0));
                 Assert.Equal(new[] { "7" }, Column(report, 3));
@@ -148,7 +148,7 @@ namespace VIPOrders.Tests
             {
                 frmMain main = ui.Main("broker", "broker");
                 Trade(ui, "1001", "QNBK", true, 140, 100);
-                frmCustomerBalanceDetails balance = Open<frmCustomerBalanceDetails>(() => Menu(main, "menuItem29"));
+                frmCustomerBalanceDetails balance = Open<frmCustomerBalanceDetails>(() => Menu(main, "mnuBalanceDetails"));
                 Assert.Equal(new[] { "100000", "14035.00", "85965.00", "0", "206000" }, Enumerable.Range(0, 5).Select(c => balance.lstReport.Items[0].SubItems[c].Text));
                 frmCustomerDetails details = Open<frmCustomerDetails>(() => Toolbar(main, "customerdetails"));
                 Assert.Equal(new[] { "1001", "محمد علي", "Mohammed Ali", "55000001", "N" }, Enumerable.Range(0, 5).Select(c => details.lstReport.Items[0].SubItems[c].Text));
@@ -178,7 +178,7 @@ namespace VIPOrders.Tests
                 foreach (string[] typed in new[] { new[] { "broker", "", "" }, new[] { "broker", "new1", "new2" }, new[] { "wrong", "new1", "new1" }, new[] { "broker", "new1", "new1" } })
                 {
                     ui.OnDialog<frmChangePassword>(form => { form.txtOld.Text = typed[0]; form.txtNew.Text = typed[1]; form.txtRepeat.Text = typed[2]; form.btnSave.PerformClick(); });
-                    Menu(main, "menuItem30");
+                    Menu(main, "mnuChangePassword");
                 }
                 Assert.Equal(new[] { ui.Config.OutLangData("PswEmpty"), ui.Config.OutLangData("PswDiffer"), "رمز المرور غير صحيح", "تم تغيير رمز المرور" }, ui.Messages);
                 main.Dispose();
@@ -196,7 +196,7 @@ namespace VIPOrders.Tests
                 ui.Server.SetParameter("ENABLE_OPERATIONAL_STATEMENT", "False");
                 frmMain main = ui.Main("credit", "credit");
                 Toolbar(main, "dialy");
-                Menu(main, "menuItem31");
+                Menu(main, "mnuTodaysOrders");
                 Toolbar(main, "operationalstatement");
                 Assert.Equal(Enumerable.Repeat(ui.Config.OutLangData("MSG9"), 3), ui.Messages);
                 Assert.Empty(Application.OpenForms.OfType<frmReport>());
