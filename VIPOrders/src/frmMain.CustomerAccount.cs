@@ -480,7 +480,7 @@ namespace VIPOrders
 				this.rdoBuy.Enabled=true;
 				this.rdoSell.Enabled=true;
 				// Client details are cleared only when the tab control has no pages.
-				if (this.tabControl1.TabPages.Count <1)
+				if (this.tabOrders.TabPages.Count <1)
 				{
 					this.lblClientNameVV.Text = "";
 					this.lblBalanceV.Text ="";
@@ -510,10 +510,10 @@ namespace VIPOrders
 							btnMultyOrder.Visible = false;
 							lblUpdate.Visible = false;
 							grpUserInfo.Visible = true;
-							if (tabControl1.TabPages.Count > 1)
+							if (tabOrders.TabPages.Count > 1)
 							{
 								// Disposing the second tab page removes it from the tab control.
-								tabControl1.TabPages[1].Dispose();
+								tabOrders.TabPages[1].Dispose();
 							}
 							mnuLoginAgain.Visible = true;
 							tlbOperations.Font = new Font(tlbOperations.Font.FontFamily,8f);
@@ -527,9 +527,9 @@ namespace VIPOrders
 							pnlCustomerInfo.Visible = false;
 							grpUserInfo.Visible = true;
 							grpUserInfo.Width *= 2;
-							if (tabControl1.TabPages.Count > 1)
+							if (tabOrders.TabPages.Count > 1)
 							{
-								tabControl1.TabPages[1].Dispose();
+								tabOrders.TabPages[1].Dispose();
 							}
 							btnChangeUser.Visible = false;
 							cboNinNum.Visible = false;

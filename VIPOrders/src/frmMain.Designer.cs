@@ -46,7 +46,7 @@ namespace VIPOrders
 		private System.Windows.Forms.Label lblTotValV;
 		private System.Windows.Forms.Label lblChangePerSignV;
 		private System.Windows.Forms.LinkLabel lnkWebsite;
-		private System.Windows.Forms.PictureBox pictureBox1;
+		private System.Windows.Forms.PictureBox picWebsite;
 		private System.Windows.Forms.GroupBox grpUserInfo;
 		private System.Windows.Forms.Label lblNin2;
 		private System.Windows.Forms.Label lblNin;
@@ -130,14 +130,14 @@ namespace VIPOrders
 		private System.Windows.Forms.Button btnCancelOrder;
 		private System.Windows.Forms.Panel pnlOrders;
 		private System.Windows.Forms.CheckBox chkActiveOrders;
-		private System.Windows.Forms.DateTimePicker dateTimePicker1;
+		private System.Windows.Forms.DateTimePicker dtpOrdersDate;
 		private System.Windows.Forms.CheckBox chkAutoRefresh;
 		private System.Windows.Forms.Button btnRefresh;
 		private System.Windows.Forms.Button btnAutoHideOrdersU;
 		private System.Windows.Forms.Button btnAutoHideOrdersD;
-		private System.Windows.Forms.TabControl tabControl1;
-		private System.Windows.Forms.TabPage tabPage1;
-		private System.Windows.Forms.TabPage tabPage2;
+		private System.Windows.Forms.TabControl tabOrders;
+		private System.Windows.Forms.TabPage tabCustomerOrders;
+		private System.Windows.Forms.TabPage tabUserOrders;
 		private System.Windows.Forms.ListView lstOrders;
 		private System.Windows.Forms.ListView lstOrdersByUser;
 		private System.Windows.Forms.ColumnHeader columnHeader37;
@@ -325,7 +325,7 @@ namespace VIPOrders
 			this.lblTotValV = new System.Windows.Forms.Label();
 			this.lblChangePerSignV = new System.Windows.Forms.Label();
 			this.lnkWebsite = new System.Windows.Forms.LinkLabel();
-			this.pictureBox1 = new System.Windows.Forms.PictureBox();
+			this.picWebsite = new System.Windows.Forms.PictureBox();
 			this.grpUserInfo = new System.Windows.Forms.GroupBox();
 			this.lblNin2 = new System.Windows.Forms.Label();
 			this.lblNin = new System.Windows.Forms.Label();
@@ -409,14 +409,14 @@ namespace VIPOrders
 			this.btnCancelOrder = new System.Windows.Forms.Button();
 			this.pnlOrders = new System.Windows.Forms.Panel();
 			this.chkActiveOrders = new System.Windows.Forms.CheckBox();
-			this.dateTimePicker1 = new System.Windows.Forms.DateTimePicker();
+			this.dtpOrdersDate = new System.Windows.Forms.DateTimePicker();
 			this.chkAutoRefresh = new System.Windows.Forms.CheckBox();
 			this.btnRefresh = new System.Windows.Forms.Button();
 			this.btnAutoHideOrdersU = new System.Windows.Forms.Button();
 			this.btnAutoHideOrdersD = new System.Windows.Forms.Button();
-			this.tabControl1 = new System.Windows.Forms.TabControl();
-			this.tabPage1 = new System.Windows.Forms.TabPage();
-			this.tabPage2 = new System.Windows.Forms.TabPage();
+			this.tabOrders = new System.Windows.Forms.TabControl();
+			this.tabCustomerOrders = new System.Windows.Forms.TabPage();
+			this.tabUserOrders = new System.Windows.Forms.TabPage();
 			this.lstOrders = new System.Windows.Forms.ListView();
 			this.lstOrdersByUser = new System.Windows.Forms.ListView();
 			this.columnHeader37 = new System.Windows.Forms.ColumnHeader();
@@ -797,11 +797,11 @@ namespace VIPOrders
 			this.lnkWebsite.Name = "lnkWebsite";
 			this.lnkWebsite.Text = "الأسعار";
 			this.grpMarketData.Controls.Add(this.lnkWebsite);
-			// pictureBox1
-			this.pictureBox1.Location = new System.Drawing.Point(5, 78);
-			this.pictureBox1.Size = new System.Drawing.Size(30, 20);
-			this.pictureBox1.Name = "pictureBox1";
-			this.grpMarketData.Controls.Add(this.pictureBox1);
+			// picWebsite
+			this.picWebsite.Location = new System.Drawing.Point(5, 78);
+			this.picWebsite.Size = new System.Drawing.Size(30, 20);
+			this.picWebsite.Name = "picWebsite";
+			this.grpMarketData.Controls.Add(this.picWebsite);
 			// grpUserInfo
 			this.grpUserInfo.Location = new System.Drawing.Point(800, 0);
 			this.grpUserInfo.Size = new System.Drawing.Size(195, 100);
@@ -1330,13 +1330,13 @@ namespace VIPOrders
 			this.chkActiveOrders.Text = "الأوامر النشطة";
 			this.chkActiveOrders.Checked = true;
 			this.pnlOrders.Controls.Add(this.chkActiveOrders);
-			// dateTimePicker1
-			this.dateTimePicker1.Location = new System.Drawing.Point(760, 2);
-			this.dateTimePicker1.Size = new System.Drawing.Size(110, 20);
-			this.dateTimePicker1.Name = "dateTimePicker1";
-			this.dateTimePicker1.Format = System.Windows.Forms.DateTimePickerFormat.Short;
-			this.dateTimePicker1.Enabled = false;
-			this.pnlOrders.Controls.Add(this.dateTimePicker1);
+			// dtpOrdersDate
+			this.dtpOrdersDate.Location = new System.Drawing.Point(760, 2);
+			this.dtpOrdersDate.Size = new System.Drawing.Size(110, 20);
+			this.dtpOrdersDate.Name = "dtpOrdersDate";
+			this.dtpOrdersDate.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+			this.dtpOrdersDate.Enabled = false;
+			this.pnlOrders.Controls.Add(this.dtpOrdersDate);
 			// chkAutoRefresh
 			this.chkAutoRefresh.Location = new System.Drawing.Point(640, 2);
 			this.chkAutoRefresh.Size = new System.Drawing.Size(110, 20);
@@ -1363,20 +1363,20 @@ namespace VIPOrders
 			this.btnAutoHideOrdersD.Text = "▼";
 			this.btnAutoHideOrdersD.Visible = false;
 			this.pnlOrders.Controls.Add(this.btnAutoHideOrdersD);
-			// tabControl1
-			this.tabControl1.Location = new System.Drawing.Point(0, 24);
-			this.tabControl1.Size = new System.Drawing.Size(995, 176);
-			this.tabControl1.Name = "tabControl1";
-			this.tabControl1.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-			this.pnlOrders.Controls.Add(this.tabControl1);
-			// tabPage1
-			this.tabPage1.Name = "tabPage1";
-			this.tabPage1.Text = "أوامر العميل";
-			this.tabControl1.Controls.Add(this.tabPage1);
-			// tabPage2
-			this.tabPage2.Name = "tabPage2";
-			this.tabPage2.Text = "أوامر المستخدم";
-			this.tabControl1.Controls.Add(this.tabPage2);
+			// tabOrders
+			this.tabOrders.Location = new System.Drawing.Point(0, 24);
+			this.tabOrders.Size = new System.Drawing.Size(995, 176);
+			this.tabOrders.Name = "tabOrders";
+			this.tabOrders.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+			this.pnlOrders.Controls.Add(this.tabOrders);
+			// tabCustomerOrders
+			this.tabCustomerOrders.Name = "tabCustomerOrders";
+			this.tabCustomerOrders.Text = "أوامر العميل";
+			this.tabOrders.Controls.Add(this.tabCustomerOrders);
+			// tabUserOrders
+			this.tabUserOrders.Name = "tabUserOrders";
+			this.tabUserOrders.Text = "أوامر المستخدم";
+			this.tabOrders.Controls.Add(this.tabUserOrders);
 			// lstOrders
 			this.lstOrders.Name = "lstOrders";
 			this.lstOrders.View = System.Windows.Forms.View.Details;
@@ -1385,7 +1385,7 @@ namespace VIPOrders
 			this.lstOrders.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.lstOrders.ContextMenu = this.ctxOrdersList;
 			this.lstOrders.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] { this.OrdCustomerName, this.RemShares, this.ExecShares, this.Status, this.ExpirationDateTime, this.Time, this.OrderValidityDesc, this.Price, this.SharesNo, this.Symbol, this.Type, this.Sl_No, this.OrdNIN, this.OrdName, this.OrderValidity, this.FixType, this.FixTypeDesc, this.StopPrice, this.OrdExpiry, this.OrdDisclosedVolume });
-			this.tabPage1.Controls.Add(this.lstOrders);
+			this.tabCustomerOrders.Controls.Add(this.lstOrders);
 			// lstOrdersByUser
 			this.lstOrdersByUser.Name = "lstOrdersByUser";
 			this.lstOrdersByUser.View = System.Windows.Forms.View.Details;
@@ -1394,7 +1394,7 @@ namespace VIPOrders
 			this.lstOrdersByUser.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.lstOrdersByUser.ContextMenu = this.ctxOrdersList;
 			this.lstOrdersByUser.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] { this.remVol, this.execVol, this.OrdStatus, this.ordValidityDate, this.ordTime, this.ordValidity, this.ordPrc, this.ordVol, this.ordComp, this.ordType, this.ordSLNO, this.ordNIN, this.ordCustName, this.ordFixType, this.ordFixTypeDesc, this.ordStopPrice, this.ordDisclosedVolume });
-			this.tabPage2.Controls.Add(this.lstOrdersByUser);
+			this.tabUserOrders.Controls.Add(this.lstOrdersByUser);
 			this.columnHeader37.Name = "columnHeader37";
 			this.columnHeader37.Width = 0;
 			this.columnHeader38.Name = "columnHeader38";
@@ -1769,7 +1769,7 @@ namespace VIPOrders
 			this.chkAutoRefresh.CheckedChanged += new System.EventHandler(this.chkAutoRefresh_CheckedChanged);
 			this.chkBuyAllBalance.CheckedChanged += new System.EventHandler(this.chkBuyAllBalance_CheckedChanged);
 			this.chkBuyAllBalance.KeyDown += new System.Windows.Forms.KeyEventHandler(this.chkBuyAllBalance_KeyPressed);
-			this.dateTimePicker1.ValueChanged += new System.EventHandler(this.dateTimePicker1_ValueChanged);
+			this.dtpOrdersDate.ValueChanged += new System.EventHandler(this.dtpOrdersDate_ValueChanged);
 			this.dgdCompanies.MouseUp += new System.Windows.Forms.MouseEventHandler(this.dgdCompanies_MouseUp);
 			this.dgdCompanies.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.dgdCompanies_Navigate);
 			this.lblColor.TextChanged += new System.EventHandler(this.lblColor_TextChanged);
@@ -1797,14 +1797,14 @@ namespace VIPOrders
 			this.lstSharesInfo.KeyDown += new System.Windows.Forms.KeyEventHandler(this.lstSharesInfo_KeyDown);
 			this.lstSharesInfo.MouseDown += new System.Windows.Forms.MouseEventHandler(this.lstSharesInfo_MouseDown);
 			this.notifyIcon1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.notifyIcon1_MouseDown);
-			this.pictureBox1.Click += new System.EventHandler(this.pictureBox1_Click);
-			this.pictureBox1.MouseEnter += new System.EventHandler(this.pictureBox1_MouseEnter);
-			this.pictureBox1.MouseLeave += new System.EventHandler(this.pictureBox1_MouseLeave);
+			this.picWebsite.Click += new System.EventHandler(this.picWebsite_Click);
+			this.picWebsite.MouseEnter += new System.EventHandler(this.picWebsite_MouseEnter);
+			this.picWebsite.MouseLeave += new System.EventHandler(this.picWebsite_MouseLeave);
 			this.rdoBuy.CheckedChanged += new System.EventHandler(this.rdoBuy_CheckedChanged);
 			this.rdoBuy.KeyUp += new System.Windows.Forms.KeyEventHandler(this.rdoBuy_KeyUp);
 			this.rdoSell.CheckedChanged += new System.EventHandler(this.rdoSell_CheckedChanged);
 			this.rdoSell.KeyUp += new System.Windows.Forms.KeyEventHandler(this.rdoSell_KeyUp);
-			this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tabControl1_SelectedIndexChanged);
+			this.tabOrders.SelectedIndexChanged += new System.EventHandler(this.tabOrders_SelectedIndexChanged);
 			this.tlbOperations.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.tlbOperations_ButtonClick);
 			this.tmrMarketStatus.Tick += new System.EventHandler(this.tmrMarketStatus_Tick);
 			this.tmrPrices.Tick += new System.EventHandler(this.tmrPrices_Tick);

@@ -345,7 +345,7 @@ namespace VIPOrders
                 frm.ShowDialog();
                 frm.Dispose();
                 funGetBalance();
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                     funFillOrdersDgd();
                 else
                     funFillSecondOrdersDgd();
@@ -366,7 +366,7 @@ namespace VIPOrders
                 frm.ShowDialog();
                 frm.Dispose();
                 funGetBalance();
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                     funFillOrdersDgd();
                 else
                     funFillSecondOrdersDgd();
@@ -387,7 +387,7 @@ namespace VIPOrders
                 frm.ShowDialog();
                 frm.Dispose();
                 funGetBalance();
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                     funFillOrdersDgd();
                 else
                     funFillSecondOrdersDgd();
@@ -408,7 +408,7 @@ namespace VIPOrders
                 frm.ShowDialog();
                 frm.Dispose();
                 funGetBalance();
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                     funFillOrdersDgd();
                 else
                     funFillSecondOrdersDgd();
@@ -429,7 +429,7 @@ namespace VIPOrders
                 frm.ShowDialog();
                 frm.Dispose();
                 funGetBalance();
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                     funFillOrdersDgd();
                 else
                     funFillSecondOrdersDgd();
@@ -450,7 +450,7 @@ namespace VIPOrders
                 frm.ShowDialog();
                 frm.Dispose();
                 funGetBalance();
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                     funFillOrdersDgd();
                 else
                     funFillSecondOrdersDgd();
@@ -477,7 +477,7 @@ namespace VIPOrders
         private void chkActiveOrders_CheckedChanged(object sender, System.EventArgs e)
         {
             // The date can be chosen only when active orders are not being shown.
-            dateTimePicker1.Enabled = !chkActiveOrders.Checked;
+            dtpOrdersDate.Enabled = !chkActiveOrders.Checked;
         }
 
         private void lblColor_TextChanged(object sender, System.EventArgs e)
@@ -612,12 +612,12 @@ namespace VIPOrders
                 cboSymbel.Focus();
         }
 
-        private void tabControl1_SelectedIndexChanged(object sender, System.EventArgs e)
+        private void tabOrders_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             // Lists are refilled only while the order panel is enabled.
             if (pnlColored.Enabled)
             {
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                     funFillOrdersDgd();
                 else
                     funFillSecondOrdersDgd();
@@ -690,7 +690,7 @@ namespace VIPOrders
         {
             ListView mylst;
 
-            if (tabControl1.SelectedIndex == 0)
+            if (tabOrders.SelectedIndex == 0)
                 mylst = lstOrders;
             else
                 mylst = lstOrdersByUser;
@@ -884,7 +884,7 @@ namespace VIPOrders
         /// Changing the date clears both order lists so that orders from the previous date are not
         /// shown. They are filled again on the next refresh.
         /// </summary>
-        private void dateTimePicker1_ValueChanged(object sender, EventArgs e)
+        private void dtpOrdersDate_ValueChanged(object sender, EventArgs e)
         {
             lstOrders.Items.Clear();
             lstOrdersByUser.Items.Clear();
@@ -960,7 +960,7 @@ namespace VIPOrders
             FunCancelOrder();
         }
 
-        private void pictureBox1_Click(object sender, EventArgs e)
+        private void picWebsite_Click(object sender, EventArgs e)
         {
             if (config.CurrentLanguage == (int)LanguageId.English)
                 System.Diagnostics.Process.Start("http://www.brokerage.example/default_En.aspx");
@@ -973,14 +973,14 @@ namespace VIPOrders
             funNewOrder();
         }
 
-        private void pictureBox1_MouseLeave(object sender, System.EventArgs e)
+        private void picWebsite_MouseLeave(object sender, System.EventArgs e)
         {
-            pictureBox1.BackColor = Color.Transparent;
+            picWebsite.BackColor = Color.Transparent;
         }
 
-        private void pictureBox1_MouseEnter(object sender, System.EventArgs e)
+        private void picWebsite_MouseEnter(object sender, System.EventArgs e)
         {
-            pictureBox1.BackColor = Color.Silver;
+            picWebsite.BackColor = Color.Silver;
         }
 
         private void lnkWebsite_MouseLeave(object sender, System.EventArgs e)

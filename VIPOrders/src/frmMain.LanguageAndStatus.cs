@@ -90,7 +90,7 @@ namespace VIPOrders
 				lblQR5.Text = config.OutLangData("QR");
 				lblAccruedValue.Text = config.OutLangData("AccruedValue");
 
-				toolTip1.SetToolTip(this.pictureBox1,config.OutLangData("ToolTibWebSite"));
+				toolTip1.SetToolTip(this.picWebsite,config.OutLangData("ToolTibWebSite"));
 				toolTip1.SetToolTip(this.btnCancelOrder,config.OutLangData("ToolTibCancelOrder"));
 				toolTip1.SetToolTip(this.btnMultyOrder,config.OutLangData("ToolTibMultiOrder"));
 				toolTip1.SetToolTip(this.btnSearch,config.OutLangData("ToolTibNewOrder"));
@@ -175,8 +175,8 @@ namespace VIPOrders
 
 				chkAutoRefresh.Text=config.OutLangData("chkAutoRefresh");
 
-				tabPage1.Text = config.OutLangData("tabPage1");
-				tabPage2.Text = config.OutLangData("tabPage2");
+				tabCustomerOrders.Text = config.OutLangData("tabPage1");
+				tabUserOrders.Text = config.OutLangData("tabPage2");
 				Sl_No.Text = config.OutLangData("columnHeader10");
 				Type.Text = config.OutLangData("columnHeader9");
 				Symbol.Text = config.OutLangData("columnHeader8");

@@ -96,7 +96,7 @@ namespace VIPOrders
                 {
                     datafromserver =
                         objOrders.GetOrder(this.config, config.MSG_GET_ORDERS, config.MSG_BY_DATE,
-                            dateTimePicker1.Value.ToString("yyyy-MM-dd"), "", NIN, config._VERSION_NUMBER,_LOGIN_DATE,true);
+                            dtpOrdersDate.Value.ToString("yyyy-MM-dd"), "", NIN, config._VERSION_NUMBER,_LOGIN_DATE,true);
                 }
 
                 // Element 0 is the server result code and element 1 the orders. The orders are
@@ -114,7 +114,7 @@ namespace VIPOrders
                     frmDisconnect objGUI_ErrorTrans;
                     objGUI_ErrorTrans = new frmDisconnect(config, chkActiveOrders.Checked,
                         cboNinNum.SelectedValue.ToString(),
-                        dateTimePicker1.Value.ToString("yyyy-MM-dd"),_LOGIN_DATE);
+                        dtpOrdersDate.Value.ToString("yyyy-MM-dd"),_LOGIN_DATE);
                     objGUI_ErrorTrans.ShowDialog();
                     config.HTTP.Runing = false;
                     this.Visible = true;
@@ -517,7 +517,7 @@ namespace VIPOrders
                 }
 
                 lstOrders.EndUpdate();
-                tabControl1.TabPages[0].Text = config.OutLangData("TabPage1") + " - " + config.strCurrentNINName;
+                tabOrders.TabPages[0].Text = config.OutLangData("TabPage1") + " - " + config.strCurrentNINName;
             }
             catch (Exception ex)
             {

@@ -49,7 +49,7 @@ namespace VIPOrders
                         ar = objOrders.GetOrderByUser(config,
                                 config.MSG_GET_ORDERS_BY_USER,
                                 config.MSG_BY_DATE,
-                                dateTimePicker1.Value.ToString("yyyy-MM-dd"),
+                                dtpOrdersDate.Value.ToString("yyyy-MM-dd"),
                                 "",
                                 config._VERSION_NUMBER,
                                 _LOGIN_DATE);
@@ -328,7 +328,7 @@ namespace VIPOrders
             {
                 if (pnlColored.Enabled == true)
                 {
-                    if (tabControl1.SelectedIndex == 0)
+                    if (tabOrders.SelectedIndex == 0)
                     {
                         funFillOrdersDgd();
                     }
@@ -396,7 +396,7 @@ namespace VIPOrders
             try
             {
                 ListView lstOrd = null;
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                     lstOrd = this.lstOrders;
                 else
                     lstOrd = lstOrdersByUser;
@@ -765,7 +765,7 @@ namespace VIPOrders
             try
             {
                 ListView lstOrd = null;
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                     lstOrd = this.lstOrders;
                 else
                     lstOrd = this.lstOrdersByUser;
@@ -813,7 +813,7 @@ namespace VIPOrders
             {
                 ListView lstOrd = null;
 
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                     lstOrd = this.lstOrders;
                 else
                     lstOrd = this.lstOrdersByUser;
@@ -895,7 +895,7 @@ namespace VIPOrders
                 string _slNo = "";
                 string _Type = "";
                 string _Symbol = "";
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                 {
                     lstOrd = this.lstOrders;
                     _slNo = "Sl_No";
@@ -962,7 +962,7 @@ namespace VIPOrders
         {
             try
             {
-                if (tabControl1.SelectedIndex == 0)
+                if (tabOrders.SelectedIndex == 0)
                 {
                     funFillOrdersDgd();
                 }

@@ -131,7 +131,7 @@ namespace VIPOrders
                 frm.Dispose();
                 funGetBalance();
                 // After the dialog closes, only the orders grid on the visible tab is refreshed.
-                if (this.tabControl1.SelectedIndex == 0)
+                if (this.tabOrders.SelectedIndex == 0)
                 {
                     funFillOrdersDgd();
                 }
@@ -159,7 +159,7 @@ namespace VIPOrders
                 frm.ShowDialog();
                 frm.Dispose();
                 funGetBalance();
-                if (this.tabControl1.SelectedIndex == 0)
+                if (this.tabOrders.SelectedIndex == 0)
                 {
                     funFillOrdersDgd();
                 }

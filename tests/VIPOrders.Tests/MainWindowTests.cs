@@ -27,7 +27,7 @@ namespace VIPOrders.Tests
                 Assert.Equal(investor, Ui.Get<GroupBox>(main, "grpUserInfo").Visible);
                 Assert.Equal(user == "credit" || user == "monitor", Ui.Get<MenuItem>(main, "mnuOperationalStatement").Visible);
                 Assert.Equal(user == "monitor", Ui.Get<bool>(main, "MONITOR_USER"));
-                Assert.Equal(investor ? 1 : 2, Ui.Get<TabControl>(main, "tabControl1").TabPages.Count);
+                Assert.Equal(investor ? 1 : 2, Ui.Get<TabControl>(main, "tabOrders").TabPages.Count);
                 Assert.Equal(investor, Ui.Get<MenuItem>(main, "mnuLoginAgain").Visible);
             }
         }

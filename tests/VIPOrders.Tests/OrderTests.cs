@@ -209,7 +209,7 @@ namespace VIPOrders.Tests
                 Get<ComboBox>(main, "cbOrderValidity").SelectedValue = "6";
                 Get<DateTimePicker>(main, "dtpExpirationDate").Value = expiry;
                 Send(ui, main, true, 140, 10);
-                Get<TabControl>(main, "tabControl1").SelectedIndex = 1;
+                Get<TabControl>(main, "tabOrders").SelectedIndex = 1;
                 // The second refresh updates the listed order in place.
                 Refresh(main);
                 Select(Get<ListView>(main, "lstOrdersByUser"), 0);
@@ -295,17 +295,17 @@ namespace VIPOrders.Tests
 
                 ui.Server.Orders[1].Status = "CAN";
                 Get<CheckBox>(main, "chkActiveOrders").Checked = false;
-                Assert.True(Get<DateTimePicker>(main, "dateTimePicker1").Enabled);
+                Assert.True(Get<DateTimePicker>(main, "dtpOrdersDate").Enabled);
                 Refresh(main);
                 Assert.Equal(System.Drawing.Color.Red, list.Items.Cast<ListViewItem>().Single(i => i.SubItems["Sl_No"].Text == "2").BackColor);
                 Get<CheckBox>(main, "chkActiveOrders").Checked = true;
                 Refresh(main);
                 Assert.Equal(new[] { "1" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems["Sl_No"].Text));
 
-                Get<TabControl>(main, "tabControl1").SelectedIndex = 1;
+                Get<TabControl>(main, "tabOrders").SelectedIndex = 1;
                 ListView byUser = Get<ListView>(main, "lstOrdersByUser");
                 Assert.Equal(new[] { "1" }, byUser.Items.Cast<ListViewItem>().Select(i => i.SubItems["Sl_No"].Text));
-                Get<TabControl>(main, "tabControl1").SelectedIndex = 0;
+                Get<TabControl>(main, "tabOrders").SelectedIndex = 0;
 
                 Send(ui, main, true, 138, 10);
                 Refresh(main);
