@@ -94,7 +94,7 @@ namespace VIPOrders
                         // The quantity is balance / (price * (1 + rate)). For example, balance
                         // 1000, price 10 and rate 0.01 give 1000 / 10.1 = 99.0099, which floors to
                         // 99.
-                        decimal quantity = (decimal)balance / (price * (1 + comession));
+                        decimal quantity = balance / (price * (1 + comession));
                         double maxamount = Math.Floor(double.Parse(quantity.ToString()));
                         // When the commission on that quantity comes to less than 30, the flat 30
                         // is what applies. In the example, 99 * 0.01 * 10 = 9.9, which is below

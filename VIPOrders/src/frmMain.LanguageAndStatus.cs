@@ -808,7 +808,7 @@ namespace VIPOrders
             {
                 Increment = decimal.Parse("0.1");
                 //To Avoid Format Exception when We dont have Decimal Digits
-                iValue = ((decimal)this.cboTriggerPrice.Value).ToString().IndexOf(".");
+                iValue = this.cboTriggerPrice.Value.ToString().IndexOf(".");
                 if (iValue > 0)
                 {
                     stringValue = this.cboTriggerPrice.Value.ToString().Substring(iValue + 1);

@@ -276,7 +276,7 @@ namespace VIPOrders
                             i = this.cboNinNum.FindString(strInitPref);
                             if (i > -1)
                             {
-                                strCurrent = (string)cboNinNum.Items[i].ToString();
+                                strCurrent = cboNinNum.Items[i].ToString();
                                 this.cboNinNum.SelectedIndex = i;
                                 this.cboNinNum.SelectionStart = strInitPref.Length;
                                 this.cboNinNum.SelectionLength = strCurrent.Length;
@@ -484,7 +484,7 @@ namespace VIPOrders
 
                             if (i > -1)
                             {
-                                strCurrent = (string)cboSymbel.Items[i].ToString();
+                                strCurrent = cboSymbel.Items[i].ToString();
                                 // Items are bound DataRowViews, and column 0 is placed in the text
                                 // rather than selected by index.
                                 temp = (System.Data.DataRowView)this.cboSymbel.Items[i];
@@ -555,7 +555,7 @@ namespace VIPOrders
                             i = this.cboShare.FindString(strInitPref);
                             if (i > -1)
                             {
-                                strCurrent = (string)cboShare.Items[i].ToString();
+                                strCurrent = cboShare.Items[i].ToString();
                                 this.cboShare.SelectedIndex = i;
                                 this.cboShare.SelectionStart = strInitPref.Length;
                                 this.cboShare.SelectionLength = strCurrent.Length;

@@ -120,7 +120,7 @@ namespace VIPOrders.GUI
         }
         #endregion
 
-        #region VBConversions Note: Methods moved out of Region
+        #region Dispose
 
         protected override void Dispose(bool disposing)
         {
