@@ -1750,7 +1750,7 @@ namespace VIPOrders
 			this.btnMultyOrder.Click += new System.EventHandler(this.btnMultyOrder_Click);
 			this.btnOrderExit.Click += new System.EventHandler(this.btnOrderExit_Click);
 			this.btnRefresh.Click += new System.EventHandler(this.btnRefresh_Click);
-			this.btnRefresh.Click += new System.EventHandler(this.button1_Click_2);
+			this.btnRefresh.Click += new System.EventHandler(this.btnRefresh_RestartRefreshTimer);
 			this.btnSearch.Click += new System.EventHandler(this.btnSearch_Click);
 			this.btnSend.Click += new System.EventHandler(this.btnSend_Click);
 			this.cbOrderValidity.SelectedIndexChanged += new System.EventHandler(this.cbOrderValidity_SelectedIndexChanged);

@@ -361,7 +361,7 @@ namespace VIPOrders
 			}
 		}
 
-		private void button1_Click_2(object sender, System.EventArgs e)
+		private void btnRefresh_RestartRefreshTimer(object sender, System.EventArgs e)
 		{
 			this.tmrRefreshOrders.Enabled = true;
 			this.tmrRefreshOrders.Start();
