@@ -569,7 +569,7 @@ namespace VIPOrders
 						cboNinNum.Visible = true;
 						cboName.Visible = true;
 						cboPhone.Visible = true;
-						toolBarButton1.Visible = true;
+						AccountDetails.Visible = true;
 
 						break;
 					case "multi_investor":

@@ -146,31 +146,31 @@ namespace VIPOrders
 				btnOrderExit.Text = config.OutLangData("btnOrderExit");
 
 				grpMarketDepth.Text = config.OutLangData("grpMarketDepth");
-				label4.Text = config.OutLangData("label4");
-				label5.Text = config.OutLangData("label5");
-				label6.Text = config.OutLangData("label6");
-				label8.Text = config.OutLangData("label8");
-				columnHeader13.Text = config.OutLangData("columnHeader13");
-				columnHeader14.Text = config.OutLangData("columnHeader14");
-				columnHeader16.Text = config.OutLangData("columnHeader13");
-				columnHeader17.Text = config.OutLangData("columnHeader14");
-				columnHeader19.Text = config.OutLangData("columnHeader13");
-				columnHeader20.Text = config.OutLangData("columnHeader14");
-				columnHeader22.Text = config.OutLangData("columnHeader13");
-				columnHeader23.Text = config.OutLangData("columnHeader14");
+				lblBestBids.Text = config.OutLangData("label4");
+				lblBestAsks.Text = config.OutLangData("label5");
+				lblBuyOrders.Text = config.OutLangData("label6");
+				lblSellOrders.Text = config.OutLangData("label8");
+				colMarketPriceBuyPrice.Text = config.OutLangData("columnHeader13");
+				colMarketPriceBuyVolume.Text = config.OutLangData("columnHeader14");
+				colMarketPriceBidPrice.Text = config.OutLangData("columnHeader13");
+				colMarketPriceBidVolume.Text = config.OutLangData("columnHeader14");
+				colMarketOrderBuyPrice.Text = config.OutLangData("columnHeader13");
+				colMarketOrderBuyVolume.Text = config.OutLangData("columnHeader14");
+				colMarketOrderBidPrice.Text = config.OutLangData("columnHeader13");
+				colMarketOrderBidVolume.Text = config.OutLangData("columnHeader14");
 
 				grpShareInfo.Text = config.OutLangData("grpShareInfo");
-				columnHeader45.Text = config.OutLangData("columnHeader45");
-				columnHeader41.Text = config.OutLangData("columnHeader41");
-				columnHeader44.Text = config.OutLangData("columnHeader44");
-				columnHeader43.Text = config.OutLangData("columnHeader43");
-				columnHeader42.Text = config.OutLangData("columnHeader42");
-				columnHeader40.Text = config.OutLangData("columnHeader40");
+				colShareSymbol.Text = config.OutLangData("columnHeader45");
+				colShareChangePercent.Text = config.OutLangData("columnHeader41");
+				colShareAsk.Text = config.OutLangData("columnHeader44");
+				colShareBid.Text = config.OutLangData("columnHeader43");
+				colShareChange.Text = config.OutLangData("columnHeader42");
+				colShareClose.Text = config.OutLangData("columnHeader40");
 				OrderValidityDesc.Text = config.OutLangData("lblValidity");
 				ordValidity.Text = config.OutLangData("lblValidity");
 
-				columnHeader39.Text = config.OutLangData("columnHeader39");
-				columnHeader38.Text = config.OutLangData("columnHeader38");
+				colShareLast.Text = config.OutLangData("columnHeader39");
+				colShareVolume.Text = config.OutLangData("columnHeader38");
 				chkActiveOrders.Text = config.OutLangData("chkActiveOrders");
 
 				chkAutoRefresh.Text=config.OutLangData("chkAutoRefresh");
@@ -194,21 +194,21 @@ namespace VIPOrders
 				RemShares.Text = config.OutLangData("columnHeader1");
 
 				/* Toolbar List */
-				toolBarButton13.Text = config.OutLangData("toolBarButton13");
-				toolBarButton2.Text = config.OutLangData("CustomerDetails");
+				AccountStatement.Text = config.OutLangData("toolBarButton13");
+				CustomerDetails.Text = config.OutLangData("CustomerDetails");
 				TodayOrders.Text = config.OutLangData("TodayOrders");
 				TodayFinished.Text = config.OutLangData("TodayFinished");
-				toolBarButton3.Text = config.OutLangData("toolBarButton3");
+				Bills.Text = config.OutLangData("toolBarButton3");
 				OperationalStatement.Text = config.OutLangData("OperationalStatement");
-				toolBarButton1.Text = config.OutLangData("toolBarButton1");
+				AccountDetails.Text = config.OutLangData("toolBarButton1");
 
 				/*StatusBarPanels */
-				statusBarPanel9.Text=config.OutLangData("statusBarPanel9");
-				statusBarPanel7.Text=config.OutLangData("statusBarPanel7");
-				statusBarPanel5.Text=config.OutLangData("statusBarPanel5");
-				statusBarPanel3.Text=config.OutLangData("statusBarPanel3");
-				statusBarPanel1.Text=config.OutLangData("statusBarPanel1");
-				statusBarPanel11.Text=config.OutLangData("statusBarPanel11");
+				stpLanguage.Text=config.OutLangData("statusBarPanel9");
+				stpMarket.Text=config.OutLangData("statusBarPanel7");
+				stpServer.Text=config.OutLangData("statusBarPanel5");
+				stpDate.Text=config.OutLangData("statusBarPanel3");
+				stpUser.Text=config.OutLangData("statusBarPanel1");
+				stpVersion.Text=config.OutLangData("statusBarPanel11");
 
 				remVol.Text=config.OutLangData("columnHeader25");
 				execVol.Text =config.OutLangData("columnHeader26");
