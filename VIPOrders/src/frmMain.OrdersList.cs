@@ -116,6 +116,11 @@ namespace VIPOrders
                         cboNinNum.SelectedValue.ToString(),
                         dtpOrdersDate.Value.ToString("yyyy-MM-dd"),_LOGIN_DATE);
                     objGUI_ErrorTrans.ShowDialog();
+                    // The login refilled the table the customer boxes are bound to, which leaves Mono's
+                    // boxes with no selection: the current customer is selected again.
+                    cboNinNum.SelectedValue = config.strCurrentNIN;
+                    cboName.SelectedValue = config.strCurrentNIN;
+                    cboPhone.SelectedValue = config.strCurrentNIN;
                     config.HTTP.Runing = false;
                     this.Visible = true;
                     Select();

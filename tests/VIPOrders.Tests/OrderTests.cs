@@ -361,6 +361,18 @@ namespace VIPOrders.Tests
                 Assert.Equal("true", ui.Config.strLoged);
                 Refresh(main);
                 Assert.Single(Orders(main).Items);
+
+                // A second lost session after the reconnect brings the dialog and the window back again.
+                ui.Server.ForgetSessions();
+                bool reconnected = false;
+                ui.OnDialog<frmDisconnect>(form => { reconnected = true; form.btnReconnect.PerformClick(); });
+                ui.OnDialog<frmLogin>(form => { form.txtUserName.Text = "broker"; form.txtPassword.Text = "broker"; form.btnGO.PerformClick(); });
+                Refresh(main);
+                Assert.True(reconnected);
+                Assert.True(main.Visible);
+                Orders(main).Items.Clear();
+                Refresh(main);
+                Assert.Single(Orders(main).Items);
             }
         }
 
